@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Declaration order sets the values: Once 0, Loop 1, PingPong 2.
+/// </summary>
+public enum SplineWalkerMode {
+	Once,
+	Loop,
+	PingPong
+}
