@@ -25,7 +25,7 @@ public class AudioReplay : MonoBehaviour
     {
         // recordIndex only grows on save, so each saved sound is replayed once when playback
         // catches up.
-        if (EZReplayManager.getCurrentMode() == EZReplayManager.MODE.PLAY && recordIndex > playIndex)
+        if (EZReplayManager.getCurrentMode() == EZReplayManager.Mode.REPLAY && recordIndex > playIndex)
         {
             playIndex = recordIndex;
             // Matching is by clip name, so the clip must also appear in audioClips or nothing

@@ -37,7 +37,7 @@ public class ManagerGameEvents
     /// </summary>
     public void Save(Events _type, float _time)
     {
-        if (EZReplayManager.getCurrentMode() == EZReplayManager.RecordingMode.RECORDER) 
+        if (EZReplayManager.getCurrentMode() == EZReplayManager.Mode.RECORD) 
         {
             GameEvent evt = new GameEvent();
 

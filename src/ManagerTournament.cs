@@ -120,7 +120,7 @@ public class ManagerTournament : MonoBehaviour
         {
             // Squad names come from consecutive localized string ids starting at
             // TOURNAMENTSQUAD001, so squad i uses that id plus i.
-            ManagerLanguages.eLocalizedStrings localized = (ManagerLanguages.eLocalizedStrings)( (int)ManagerLanguages.eLocalizedStrings.TOURNAMENTSQUAD001 + i );
+            ManagerLanguages.eLocalizedStrings localized = (ManagerLanguages.eLocalizedStrings)( (int)ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES + i );
 
             // Trim removes a trailing carriage return so the last field and the flag name are not
             // corrupted.
@@ -179,7 +179,7 @@ public class ManagerTournament : MonoBehaviour
         // succeeded.
         for( int i = 0; i < 29; i++ )
         {
-            ManagerLanguages.eLocalizedStrings localized = (ManagerLanguages.eLocalizedStrings)( (int)ManagerLanguages.eLocalizedStrings.TOURNAMENTSQUAD001 + i );
+            ManagerLanguages.eLocalizedStrings localized = (ManagerLanguages.eLocalizedStrings)( (int)ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES + i );
             string name = ManagerLanguages.instance.L( localized );
             m_Squads[i].m_Name = name;
         }

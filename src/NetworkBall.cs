@@ -1,5 +1,4 @@
 using System.Linq;
-using BrameNo;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;

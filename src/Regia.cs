@@ -46,7 +46,7 @@ public class Regia : MonoBehaviour
             return;
         }
 
-		if (EZReplayManager.getCurrentMode() != EZReplayManager.ModeType.PLAYING)
+		if (EZReplayManager.getCurrentMode() != EZReplayManager.Mode.REPLAY)
             return;
 
 		// On the first replay frame, needs an object tagged "Player" and a SmoothLookAt on every
