@@ -82,17 +82,47 @@ public static class Program
 	static GameObject Named(string name)
 	{
 		GameObject go = Engine.objects.LastOrDefault(o => o && o.activeInHierarchy && o.name == name)
-			?? GameObject.Find(name);
-		if (go == null) throw new Exception("no active object named " + name);
+			?? GameObject.Find(name)
+			?? Engine.objects.LastOrDefault(o => o && o.activeInHierarchy && o.GetComponents<Text>().Any(t => t.enabled && t.text == name));
+		if (go == null) throw new Exception("no active object named or reading " + name);
 		return go;
 	}
 
 	static void Click(GameObject go)
 	{
+		if (!TakesClicks(go))
+		{
+			Console.WriteLine("? " + go.name + " takes no clicks now");
+			return;
+		}
 		PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
-		foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-		foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-		foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+		foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(go)) h.OnPointerDown(data);
+		foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(go)) h.OnPointerUp(data);
+		foreach (IPointerClickHandler h in Handlers<IPointerClickHandler>(go)) h.OnPointerClick(data);
+	}
+
+	/// <summary>As Unity sends a pointer event: to the handlers on the nearest object, from the clicked one up, that has any.</summary>
+	static T[] Handlers<T>(GameObject go)
+	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			T[] found = t.GetComponents<T>().Where(h => ((Behaviour)(object)h).isActiveAndEnabled).ToArray();
+			if (found.Length > 0) return found;
+		}
+		return new T[0];
+	}
+
+	/// <summary>A CanvasGroup that blocks no raycasts (a menu while it fades) keeps clicks from what it holds.</summary>
+	static bool TakesClicks(GameObject go)
+	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+			foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
+			{
+				if (!g.enabled) continue;
+				if (!g.blocksRaycasts) return false;
+				if (g.ignoreParentGroups) return true;
+			}
+		return true;
 	}
 
 	static void Send(GameObject go, string method, string arg)
@@ -101,10 +131,12 @@ public static class Program
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 		{
 			MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+				.Where(x => x.Name == method && x.GetParameters().Length <= 1 && (arg == null || x.GetParameters().Length == 1))
+				.OrderBy(x => x.GetParameters().Length).FirstOrDefault();
 			if (m == null) continue;
 			found = true;
-			object[] args = arg == null ? null : new[] { Parse(arg, m.GetParameters()[0].ParameterType) };
+			// An event handler's data argument, which a typed command can't give, is passed empty.
+			object[] args = m.GetParameters().Length == 0 ? null : new[] { arg == null ? null : Parse(arg, m.GetParameters()[0].ParameterType) };
 			try { m.Invoke(mb, args); }
 			catch (TargetInvocationException e) { Engine.LogException(e.InnerException); }
 		}
@@ -126,8 +158,9 @@ public static class Program
 		{
 			foreach (Text text in go.GetComponents<Text>())
 				if (text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " / "));
-			foreach (Selectable s in go.GetComponents<Selectable>())
-				Console.WriteLine("  [" + go.name + "]" + (s.interactable ? "" : " (off)") + (s is Toggle && ((Toggle)s).isOn ? " (on)" : ""));
+			Selectable[] selectables = go.GetComponents<Selectable>();
+			if (selectables.Length > 0)
+				Console.WriteLine("  [" + go.name + "]" + (selectables.All(s => s.interactable) ? "" : " (off)") + (selectables.OfType<Toggle>().Any(t => t.isOn) ? " (on)" : ""));
 		}
 		foreach (string label in GUI.shownLabels) Console.WriteLine("  gui: " + label);
 	}

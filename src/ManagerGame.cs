@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Runs one match on the court: its states, the ball's flights and the scoring of each rally.
+/// Runs one match on the court: the intro, each serve and rally, the scoring of the point, the
+/// court changes, and the end of the match.
 /// </summary>
 public class ManagerGame : MonoBehaviour
 {
@@ -24,8 +25,26 @@ public class ManagerGame : MonoBehaviour
     {
         STATE_INTRO,
         STATE_GAME,
-        STATE_POINT_MATCH
+        STATE_POINT_MATCH,
+        STATE_END_MATCH
     }
+
+    /// <summary>
+    /// Half the court's length (x, the net at 0) and half its width (z).
+    /// </summary>
+    public const float COURT_HALF_LENGTH = 8f;
+    public const float COURT_HALF_WIDTH = 4f;
+    /// <summary>
+    /// Seconds the server has to serve before the serve is lost.
+    /// </summary>
+    public const float SERVE_TIME = 8f;
+    /// <summary>
+    /// The ball's speed along its curve in metres a second, before the chosen ball speed.
+    /// </summary>
+    const float BALL_SPEED = 7f;
+    const float SERVE_READY_TIME = 1f;
+    const float POINT_TIME = 3f;
+    const float END_MATCH_TIME = 5f;
 
     public static ManagerGame instance = null;
 
@@ -36,22 +55,159 @@ public class ManagerGame : MonoBehaviour
     public ManagerGesture managerGesture;
     public ManagerGUI managerGUI;
     public ManagerScore managerScore = new ManagerScore();
+    public ManagerGameEvents managerEvents = new ManagerGameEvents();
     public TeamAI managerAI;
+    public TeamAI teamA;
+    public TeamAI teamB;
+    public Referee referee;
+    public GUI_Pause guiPause;
+    public AudioSource audioReferee;
+    public AudioSource audioPublic;
+    public AudioClip[] refereeClips;
+    public AudioClip[] publicClips;
     public int squadIdTeamA;
     public int squadIdTeamB;
     public int serveTeam;
     public bool verbose;
     public bool debugDisableGui;
 
+    ManagerCameraIntro camIntro;
+    PlayerAI server;
+    int[] nextServer = new int[2];
+    float stateTimer;
+    bool servicePlayed;
+    bool paused;
+    ManagerScore.ScoredResult lastResult;
+    bool changeCourt;
+
     void Awake()
     {
         instance = this;
     }
 
-    void OnDestroy()
+    void Start()
     {
-        if (instance == this)
-            instance = null;
+        ManagerVolleyGame settings = ManagerVolleyGame.instance();
+        levelDifficulty = settings.levelDifficulty;
+        squadIdTeamA = settings.chooseTeamA;
+        squadIdTeamB = settings.chooseTeamB;
+        ball.ballSpeed = BALL_SPEED;
+        Time.timeScale = settings.GetGameSpeed();
+        managerScore.Reset();
+        managerEvents.Reset();
+        foreach (PlayerAI player in managerAI.players)
+            player.PlayerCreated(player.transform);
+
+        camIntro = GameObject.Find("Intro_CamerasMobile").GetComponent<ManagerCameraIntro>();
+        managerGUI.Configure();
+        managerGUI.DrawPoint();
+        ManagerVolleyGame.instance().NotifyGameplayCreated();
+
+        foreach (PlayerAI player in managerAI.players)
+            player.SetState(PlayerAI.PlayerState.INTRO);
+        stateCurrent = GameState.STATE_INTRO;
+        Debug.Log("Match: " + ManagerLanguages.instance.L_Squad(squadIdTeamA) + " - " + ManagerLanguages.instance.L_Squad(squadIdTeamB));
+    }
+
+    public TeamAI GetTeam(int _team)
+    {
+        return _team == 0 ? teamA : teamB;
+    }
+
+    void Update()
+    {
+        UpdatePause();
+        stateTimer += Time.deltaTime;
+
+        switch (stateCurrent)
+        {
+            case GameState.STATE_INTRO:
+                if (camIntro.introEnded)
+                    StartServe();
+                break;
+
+            case GameState.STATE_GAME:
+                if (server != null && server.playerStateCurrent == PlayerAI.PlayerState.SERVE_READY && stateTimer >= SERVE_READY_TIME)
+                    server.SetState(PlayerAI.PlayerState.SERVE_GO);
+                break;
+
+            case GameState.STATE_POINT_MATCH:
+                if (stateTimer >= POINT_TIME)
+                    EndPoint();
+                break;
+
+            case GameState.STATE_END_MATCH:
+                if (stateTimer >= END_MATCH_TIME)
+                    ExitGame();
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Both pause screens, the uGUI panel and the IMGUI menu, tell the court's objects when the
+    /// game pauses and resumes.
+    /// </summary>
+    void UpdatePause()
+    {
+        if (guiPause != null)
+        {
+            guiPause.updateStatus(guiPause.buttonPausePressed, guiPause.buttonExitPressed, guiPause.buttonResumePressed);
+            guiPause.buttonPausePressed = false;
+            if (guiPause.getExitRequested())
+                ExitGame();
+        }
+
+        bool nowPaused = managerGUI.gamePaused || (guiPause != null && guiPause.isPaused);
+        if (nowPaused != paused)
+        {
+            paused = nowPaused;
+            foreach (GameObject go in FindObjectsOfType<GameObject>())
+                go.SendMessage(paused ? "OnPauseGame" : "OnResumeGame", SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    void OnGUI()
+    {
+        if (guiPause != null && !debugDisableGui)
+            guiPause.doOnGUI();
+    }
+
+    /// <summary>
+    /// The serving team's members take turns: each time the team wins the serve back, its other
+    /// member serves.
+    /// </summary>
+    void StartServe()
+    {
+        TeamAI serving = GetTeam(serveTeam);
+        server = serving.players[nextServer[serveTeam]];
+        nextServer[serveTeam] = 1 - nextServer[serveTeam];
+
+        foreach (GameObject go in GameObject.FindGameObjectsWithTag("Pubblico"))
+            go.SendMessage("Reset", SendMessageOptions.DontRequireReceiver);
+
+        managerGesture.DisableAll();
+        managerGesture.serveButtonPressStart = false;
+        teamA.SetState(TeamAI.TeamState.IDLE);
+        teamB.SetState(TeamAI.TeamState.IDLE);
+        foreach (PlayerAI player in managerAI.players)
+        {
+            player.ResetDig();
+            player.preferredPlayLineX = player.team.teamSign * (player == server.other ? 3f : 5.5f);
+            player.preferredPlayLineZ = player.teamMember == 0 ? 2f : -2f;
+            player.Teleport();
+            player.SetMovementState(PlayerAI.MovementState.IDLE, true);
+            player.SetState(player == server ? PlayerAI.PlayerState.SERVE_READY : player.team == serving ? PlayerAI.PlayerState.SERVE_WAIT : PlayerAI.PlayerState.IDLE);
+        }
+
+        ball.SetServe();
+        ball.SetServePosition(serving);
+        ballTarget = server;
+        servicePlayed = false;
+        RefereeAudio(1);
+        stateCurrent = GameState.STATE_GAME;
+        stateTimer = 0f;
+        if (verbose)
+            Debug.Log("Serve: team " + (serveTeam == 0 ? "A" : "B") + " player " + server.teamMember);
     }
 
     public static string GetSkinName(int _skin, int _member, bool _male)
@@ -75,60 +231,188 @@ public class ManagerGame : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Runs every frame the server holds the ball: before the toss the ball stays in the hand and
+    /// the serve clock runs; after it the ball rises with the toss.
+    /// </summary>
     public void BallServiceUpdate(int _serveType)
     {
-    }
+        if (stateCurrent != GameState.STATE_GAME)
+            return;
 
-    public void BallPlayedService(PlayerAI _player, int _serveType)
-    {
-    }
+        if (servicePlayed)
+        {
+            ball.SetPositionDY(Time.deltaTime * (_serveType == 0 ? 1f : 1.5f));
+            return;
+        }
 
-    public void SetBallToHand(PlayerAI _player)
-    {
+        ball.SetServePosition(server.team);
+        if (stateTimer >= SERVE_READY_TIME + SERVE_TIME)
+        {
+            Debug.Log("Serve time over");
+            ScorePoint(server.team.other, "serve time", PointSignal(server.team.other));
+        }
     }
 
     public void BallPlayService(PlayerAI _player, int _serveType)
     {
+        servicePlayed = true;
+    }
+
+    public void BallPlayedService(PlayerAI _player, int _serveType)
+    {
+        ball.SetServe();
+    }
+
+    public void SetBallToHand(PlayerAI _player)
+    {
+        ball.SetServePosition(_player.team);
     }
 
     public void BallToTarget(PlayerAI _hitter, Vector3 _vTarget, Ball.BallHitMode _hitMode, bool _bServe)
     {
         ball.HitTarget(_hitter, _vTarget, _hitMode);
+        BallPlayed(_hitter);
     }
 
     public void BallToNet(PlayerAI _hitter, Vector3 _vTarget, Ball.BallHitMode _hitMode, bool _bServe)
     {
         ball.HitNet(_hitter, _vTarget, _hitMode);
+        BallPlayed(_hitter);
     }
 
     public void BallToTargets(PlayerAI _hitter, Vector3 _vLowTarget, Vector3 _vHighTarget, Ball.BallHitMode _hitMode, bool _bReset)
     {
         ball.HitTargets(_hitter, _vLowTarget, _vHighTarget, _hitMode);
+        BallPlayed(_hitter);
+
+        // A set toward the attacker calls the opponents' block at the net.
+        if (_hitMode == Ball.BallHitMode.OVERHAND)
+            _hitter.team.other.PrepareBlock(_vHighTarget);
+    }
+
+    /// <summary>
+    /// Every touch charges its team's power bar; a full bar flashes until a super attack uses it.
+    /// </summary>
+    void BallPlayed(PlayerAI _hitter)
+    {
+        PowerBar bar = _hitter.teamId == PlayerTeam.TEAM_A ? managerGUI.powerBarA : managerGUI.powerBarB;
+        bar.AddEnergy();
+        if (bar.IsFilled() && !bar.startedFlash)
+            StartCoroutine(bar.filledBarFlash());
     }
 
     public void SaveEvent(ManagerGameEvents.Events _event)
     {
+        managerEvents.Save(_event, Time.time);
     }
 
+    /// <summary>
+    /// The first contact of a ball in play decides the rally: the net or the ground outside the
+    /// court loses it for the last hitter's team; the ground inside the court loses it for the
+    /// team on that side.
+    /// </summary>
     public virtual void NotifyBallCollision(PlayerAI _lastHitter, Vector3 _position, string _tag)
     {
+        if (stateCurrent != GameState.STATE_GAME || _lastHitter == null)
+            return;
+
+        if (_tag == "Net")
+        {
+            SaveEvent(ManagerGameEvents.Events.NET);
+            ScorePoint(_lastHitter.team.other, "net", Referee.RefereeState.NET);
+            return;
+        }
+
+        bool inCourt = Mathf.Abs(_position.x) <= COURT_HALF_LENGTH && Mathf.Abs(_position.z) <= COURT_HALF_WIDTH;
+        if (!inCourt)
+        {
+            TeamAI scorer = _lastHitter.team.other;
+            ScorePoint(scorer, "out", scorer.teamId == PlayerTeam.TEAM_A ? Referee.RefereeState.OUT_POINT_TEAM_A : Referee.RefereeState.OUT_POINT_TEAM_B);
+            return;
+        }
+
+        TeamAI sideTeam = Mathf.Sign(_position.x) == Mathf.Sign(teamA.teamSign) ? teamA : teamB;
+        ScorePoint(sideTeam.other, "in", PointSignal(sideTeam.other));
+    }
+
+    Referee.RefereeState PointSignal(TeamAI _winner)
+    {
+        return _winner.teamId == PlayerTeam.TEAM_A ? Referee.RefereeState.POINT_TEAM_A : Referee.RefereeState.POINT_TEAM_B;
+    }
+
+    void ScorePoint(TeamAI _winner, string _reason, Referee.RefereeState _signal)
+    {
+        SaveEvent(_winner.teamId == PlayerTeam.TEAM_A ? ManagerGameEvents.Events.POINT_TEAM_A : ManagerGameEvents.Events.POINT_TEAM_B);
+        lastResult = managerScore.AddScore(_winner.teamId, _reason, ref changeCourt);
+        serveTeam = (int)_winner.teamId;
+        managerGesture.DisableAll();
+        ballTarget = null;
+        if (referee != null)
+            referee.ChangeState(_signal);
+
+        foreach (PlayerAI player in managerAI.players)
+            player.SetState(player.team == _winner ? PlayerAI.PlayerState.POINT_WIN : PlayerAI.PlayerState.POINT_LOSE);
+
+        managerGUI.DrawPoint();
+        Debug.Log("Point to team " + (_winner.teamId == PlayerTeam.TEAM_A ? "A" : "B") + " (" + _reason + "): " + managerScore.currentMatch.scoreTeamA + "-" + managerScore.currentMatch.scoreTeamB + " sets " + managerScore.matches.Count);
+
+        stateCurrent = GameState.STATE_POINT_MATCH;
+        stateTimer = 0f;
+    }
+
+    void EndPoint()
+    {
+        if (lastResult == ManagerScore.ScoredResult.END_MATCH)
+        {
+            PlayerTeam winner = managerScore.GetWinner();
+            Debug.Log("Match won by team " + (winner == PlayerTeam.TEAM_A ? "A" : "B") + ": " + ManagerLanguages.instance.L_Squad(winner == PlayerTeam.TEAM_A ? squadIdTeamA : squadIdTeamB));
+            foreach (GameObject go in GameObject.FindGameObjectsWithTag("Pubblico"))
+                go.SendMessage("Applause", SendMessageOptions.DontRequireReceiver);
+            stateCurrent = GameState.STATE_END_MATCH;
+            stateTimer = 0f;
+            return;
+        }
+
+        if (lastResult == ManagerScore.ScoredResult.END_SET)
+            Debug.Log("Set " + managerScore.matches.Count + " won by team " + (managerScore.matches[managerScore.matches.Count - 1].winner == PlayerTeam.TEAM_A ? "A" : "B"));
+
+        if (changeCourt)
+        {
+            Debug.Log("Change court");
+            teamA.teamSign = -teamA.teamSign;
+            teamB.teamSign = -teamB.teamSign;
+            foreach (PlayerAI player in managerAI.players)
+                player.ChangeCourt();
+            changeCourt = false;
+        }
+        StartServe();
     }
 
     public void RefereeAudio(int _id)
     {
+        if (audioReferee != null && _id < refereeClips.Length)
+            audioReferee.PlayOneShot(refereeClips[_id]);
     }
 
     public void PublicAudio(int _id)
     {
+        if (audioPublic != null && _id < publicClips.Length)
+            audioPublic.PlayOneShot(publicClips[_id]);
     }
 
+    /// <summary>
+    /// The IMGUI pause button; true on the frame it is pressed.
+    /// </summary>
     public bool OnGUI_Menu()
     {
-        return false;
+        return GUI.Button(new Rect(Screen.width - 110, 10, 100, 60), ManagerLanguages.instance.L(ManagerLanguages.eLocalizedStrings.L_PAUSE));
     }
 
     public void ExitGame()
     {
-        SceneManager.LoadScene(1);
+        Time.timeScale = 1f;
+        ManagerVolleyGame.instance().currentPage = Menu.MenuPageId.MAIN_MENU;
+        SceneManager.LoadScene("Menu");
     }
 }

@@ -299,9 +299,17 @@ namespace UnityEngine.SceneManagement
 		public static int sceneCountInBuildSettings { get { return Engine.buildScenes.Count; } }
 		public static Scene GetActiveScene() { return Engine.activeScene; }
 		public static void LoadScene(int sceneBuildIndex) { Engine.RequestScene(sceneBuildIndex); }
-		public static void LoadScene(string sceneName) { Engine.RequestScene(Engine.SceneIndex(sceneName)); }
+		public static void LoadScene(string sceneName) { int index = BuildIndex(sceneName); if (index >= 0) Engine.RequestScene(index); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Engine.RequestSceneAsync(sceneBuildIndex); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return Engine.RequestSceneAsync(Engine.SceneIndex(sceneName)); }
+		/// <summary>A scene not in the build list logs an error; its operation never ends and the scene in play stays.</summary>
+		public static AsyncOperation LoadSceneAsync(string sceneName) { int index = BuildIndex(sceneName); return index >= 0 ? Engine.RequestSceneAsync(index) : new AsyncOperation(); }
+
+		static int BuildIndex(string sceneName)
+		{
+			int index = Engine.SceneIndex(sceneName);
+			if (index < 0) Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+			return index;
+		}
 
 		internal static void RaiseLoaded(Scene scene, Scene old)
 		{

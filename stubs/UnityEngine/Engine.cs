@@ -52,7 +52,6 @@ namespace UnityEngine
 		public static List<GameObject> objects = new List<GameObject>();
 		public static bool buildingAsset;
 		public static List<KeyValuePair<string, Action>> buildScenes = new List<KeyValuePair<string, Action>>();
-		public static Action physicsStep;
 		public static Action beforeGUI;
 		public static Scene activeScene;
 
@@ -477,12 +476,13 @@ namespace UnityEngine
 			if (Time.timeScale > 0)
 			{
 				Broadcast("FixedUpdate");
-				if (physicsStep != null) physicsStep();
+				Physics.Simulate();
 				ResumeCoroutines(WaitKind.Fixed);
 			}
 			Broadcast("Update");
 			ResumeCoroutines(WaitKind.Frame);
 			RunInvokes();
+			foreach (Animation animation in Object.FindObjectsOfType<Animation>()) animation.Advance(Time.deltaTime);
 			Broadcast("LateUpdate");
 			if (beforeGUI != null) beforeGUI();
 			Broadcast("OnGUI");

@@ -665,7 +665,7 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly string[] builtinLayers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+		static readonly string[] builtinLayers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "DelayedStart" };
 
 		public int value;
 

@@ -229,6 +229,20 @@ namespace UnityEngine
 		}
 
 		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; } }
+
+		/// <summary>Runs the playing clips on the simulated clock; a clip that does not loop stops at its end.</summary>
+		internal void Advance(float deltaTime)
+		{
+			foreach (AnimationState s in states)
+			{
+				if (!s.enabled) continue;
+				s.time += deltaTime * s.speed;
+				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+				if (s.time < s.length || mode == WrapMode.Loop || mode == WrapMode.PingPong) continue;
+				if (mode == WrapMode.ClampForever) s.time = s.length;
+				else { s.enabled = false; s.time = 0f; }
+			}
+		}
 	}
 
 	public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }

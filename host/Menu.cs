@@ -1,0 +1,165 @@
+// The Menu scene (build index 1): ManagerMenu with its pages and their buttons, the menu's managers and the prefabs they load.
+using System.Linq;
+using SmartLocalization.Editor;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using L = ManagerLanguages.eLocalizedStrings;
+
+public static partial class Scenes
+{
+	static void Menu()
+	{
+		TextAsset squads = Resources.Load<TextAsset>("Tournament/Squads");
+		new GameObject("PlayerPrefsInitializer", typeof(PlayerPrefsInitializer));
+		new GameObject("MenuMusic", typeof(MenuMusic));
+		new GameObject("InputManager", typeof(InputManager));
+		new GameObject("EventSystem", typeof(EventSystem));
+		SceneFadeIn fade = new GameObject("SceneFadeIn", typeof(Image)).AddComponent<SceneFadeIn>();
+		fade.img = fade.GetComponent<Image>();
+
+		GameObject canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasGroup));
+		ManagerMenu menu = canvas.AddComponent<ManagerMenu>();
+		menu.mainCanvas = canvas;
+		menu.wallet = new GameObject("WalletManager").AddComponent<WalletManager>();
+		menu.Countries = squads.text.Split('\n').Select(line => line.Split(';')[5]).ToArray();
+		menu.menuPageCurr = menu.menuPagePrev = global::Menu.MenuPageId.MAIN_MENU;
+
+		GameObject main = menu.pnlMainMode = Panel(menu, "pnlMainMode");
+		Btn(main, "btnSinglePlayer", menu.StartSinglePlayer, L.L_PLAY_MODE_1);
+		Btn(main, "btnMultiplayer", menu.StartMultiPlayer, L.L_TITLE_MULTIPLAYER);
+		Btn(main, "btnCustomize", menu.GoToCharacterCustomization);
+		Btn(main, "btnSettings", menu.GoToSettings, L.L_SETTINGS);
+		Btn(main, "btnHelp", menu.Help, L.L_HELP);
+		Btn(main, "btnExit", menu.ExitGame, L.L_EXIT);
+
+		GameObject mode = menu.pnlGameMode = Panel(menu, "pnlGameMode", L.L_TITLE_SELECT_PLAY_MODE);
+		Btn(mode, "btnQuickGame", menu.QuickGame, L.L_QUICK_GAME);
+		Btn(mode, "btnTournament", menu.TournamentGame, L.L_TOURNAMENT);
+		Btn(mode, "btnCredits", menu.LoadCredits, L.L_CREDITS);
+		Btn(mode, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject newOrContinue = menu.pnlNewOrContinue = Panel(menu, "pnlNewOrContinue", L.L_TOURNAMENT);
+		Btn(newOrContinue, "btnNewTournament", menu.NewTournament, L.L_TOURNAMENT_GAME_NEW);
+		Btn(newOrContinue, "btnContinue", menu.LoadTournament, L.L_TOURNAMENT_GAME_LOAD);
+
+		GameObject speed = menu.pnlDifficulty = Panel(menu, "pnlDifficulty", L.L_TITLE_SELECT_DIFFICULTY);
+		Fill(Blank("imgMatchType", speed.transform).AddComponent<RawImage>().gameObject.AddComponent<setMatchTypeIcon>());
+		for (int i = 0; i < 4; i++)
+		{
+			int index = i;
+			Btn(speed, "btnSpeed" + i, () => menu.SelectBallSpeed(index), L.L_SPEED_NORMAL + i);
+		}
+		Btn(speed, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject teams = menu.pnlTeamSelect = Panel(menu, "pnlTeamSelect", L.L_TITLE_SELECT_TEAM);
+		GameObject content = Blank("Content", teams.transform);
+		content.AddComponent<HorizontalLayoutGroup>();
+		ToggleGroup group = content.AddComponent<ToggleGroup>();
+		group.allowSwitchOff = true;
+		menu.teamSelectContinueButton = Btn(teams, "btnSelectTeam", menu.SelectTeam, L.L_SELECT).gameObject;
+		Btn(teams, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject gender = menu.pnlGenderSelect = Panel(menu, "pnlGenderSelect", L.L_TITLE_CHOOSE_GENDER);
+		Btn(gender, "btnMale", () => menu.SelectGender(0), L.L_PLAYER_MALE);
+		Btn(gender, "btnFemale", () => menu.SelectGender(1), L.L_PLAYER_FEMALE);
+		Btn(gender, "btnMixed", () => menu.SelectGender(2));
+		Btn(gender, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject level = menu.pnlLevelSelect = Panel(menu, "pnlLevelSelect", L.L_TITLE_SELECT_LEVEL);
+		for (int i = 0; i < 10; i++)
+		{
+			int id = i;
+			Btn(level, "btnLevel" + i, () => menu.SelectLevel(id));
+		}
+		Btn(level, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject loading = menu.pnlGameLoading = Panel(menu, "pnlGameLoading");
+		menu.BackgroundLoading = Blank("BackgroundLoading", loading.transform).AddComponent<RawImage>().gameObject;
+		menu.BackgroundLoaded = Blank("BackgroundLoaded", loading.transform).AddComponent<RawImage>().gameObject;
+		menu.BackgroundLoaded.SetActive(false);
+		menu.txtLoading = Blank("txtLoading", loading.transform).AddComponent<Text>();
+		menu.loadingServeDesc = Descriptions(loading.transform, "Serve", L.L_SERVE_DESC_1);
+		menu.loadingSpikeDesc = Descriptions(loading.transform, "Spike", L.L_SPIKE_DESC_1);
+		menu.loadingTimerDesc = Descriptions(loading.transform, "Timer", L.L_TIMER_DESC_1);
+
+		// Credits scroll at a speed relative to the height of the text's parent
+		GameObject credits = menu.pnlCredits = Panel(menu, "pnlCredits", L.L_CREDITS);
+		credits.AddComponent<RectTransform>().sizeDelta = new Vector2(1024, 768);
+		Btn(credits, "btnBack", menu.Back, L.L_BACK);
+		credits.AddComponent<global::Credits>().scrollText = Blank("CreditsText", credits.transform).AddComponent<Text>();
+
+		GameObject help = menu.pnlHelp = Panel(menu, "pnlHelp", L.L_HELP);
+		PageScroll scroll = help.AddComponent<PageScroll>();
+		scroll.page = new[] { "pageServe", "pageSpike", "pageTimer" }.Select(name => Blank(name, help.transform).AddComponent<RectTransform>()).ToArray();
+		menu.helpServeDesc = Descriptions(scroll.page[0], "Serve", L.L_SERVE_DESC_1);
+		menu.helpSpikeDesc = Descriptions(scroll.page[1], "Spike", L.L_SPIKE_DESC_1);
+		menu.helpTimerDesc = Descriptions(scroll.page[2], "Timer", L.L_TIMER_DESC_1);
+		scroll.btnPrevious = Btn(help, "btnPrevious", scroll.PreviousPage, L.L_PREV);
+		scroll.btnNext = Btn(help, "btnNext", scroll.NextPage, L.L_NEXT);
+		Btn(help, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject settings = menu.pnlSettings = Panel(menu, "pnlSettings");
+		Blank("Title", settings.transform).AddComponent<LocalizedText>().localizedKey = "L_SETTINGS";
+		Blank("Controls", settings.transform).AddComponent<LocalizedText>().localizedKey = "L_CONTROLS";
+		ToggleGroup controls = settings.AddComponent<ToggleGroup>();
+		menu.controlTypeToggle = new Toggle[2];
+		for (int i = 0; i < 2; i++)
+		{
+			int type = i;
+			Toggle toggle = menu.controlTypeToggle[i] = Blank("tglControlType" + i, settings.transform).AddComponent<Toggle>();
+			toggle.group = controls;
+			toggle.onValueChanged.AddListener(on => menu.SetControlType(type));
+		}
+		Btn(settings, "btnBack", menu.Back, L.L_BACK);
+		Fill(menu);
+
+		Engine.buildingAsset = true;
+		GameObject team = Resources.prefabs["Prefabs/pnlTeam"] = new GameObject("pnlTeam", typeof(Button), typeof(Toggle), typeof(TeamNumber));
+		Blank("Flag", team.transform).AddComponent<Image>();
+		Blank("Name", team.transform).AddComponent<Text>();
+		GameObject tournament = Resources.prefabs["Prefabs/ManagerTournament"] = new GameObject("ManagerTournament", typeof(ManagerTournament));
+		Resources.prefabs["Input/MouseInputPrefab"] = new GameObject("MouseInputPrefab", typeof(MouseInput));
+		Engine.buildingAsset = false;
+		team.GetComponent<Toggle>().group = group;
+		tournament.GetComponent<ManagerTournament>().m_SquadDesc = squads;
+		tournament.GetComponent<ManagerTournament>().m_FlagsPath = "GUI/menu_new/Elements/Flags/";
+
+		// ManagerMenu reads the pages' contents when it wakes: the scene wakes with every page shown, then shows the main page only
+		Engine.EndLoad();
+		foreach (Transform page in canvas.transform) page.gameObject.SetActive(page.gameObject == menu.pnlMainMode);
+		Engine.BeginLoad();
+	}
+
+	static GameObject Panel(ManagerMenu menu, string name, L title = L.L_NONE)
+	{
+		GameObject panel = Blank(name, menu.mainCanvas.transform);
+		if (title != L.L_NONE) Label(panel.transform, "Title", title);
+		return panel;
+	}
+
+	static Button Btn(GameObject page, string name, UnityAction call, L label = L.L_NONE)
+	{
+		GameObject go = Blank(name, page.transform);
+		go.AddComponent<Image>();
+		go.AddComponent<ChangebuttonSprite>();
+		Button button = go.AddComponent<Button>();
+		button.onClick.AddListener(call);
+		if (label != L.L_NONE) Label(go.transform, "Text", label);
+		return button;
+	}
+
+	static Text Label(Transform parent, string name, L key)
+	{
+		Text text = Blank(name, parent).AddComponent<Text>();
+		text.gameObject.AddComponent<LocalizeThis>().textLocalized = key;
+		return text;
+	}
+
+	/// <summary>A move's description for each of the two control types, the first key's and the next one's.</summary>
+	static GameObject[] Descriptions(Transform parent, string name, L first)
+	{
+		return new[] { Label(parent, name + 0, first).gameObject, Label(parent, name + 1, first + 1).gameObject };
+	}
+}

@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MatchTests
+{
+	/// <summary>The menu path to a quick match: Italy (team A, the player's) against Brazil on the first court.</summary>
+	public const string ToMatch = "wait 3; click btnSinglePlayer; wait 1; click Quick game; wait 1; click btnSpeed0; wait 1; "
+		+ "click Italy; wait 1; click Brazil; wait 1; click Men; wait 1; click btnLevel0; wait 2; key Mouse0; wait 1; ";
+
+	[Fact]
+	public void QuickMatchIsPlayedToItsEndAndGoesBackToTheMenu()
+	{
+		string output = Start.Run(ToMatch + "wait 600; show");
+		int end = output.IndexOf("Match won by team B: Brazil");
+		Assert.True(end > 0, output.Substring(Math.Max(0, output.Length - 3000)));
+		Assert.Contains("Set 1 won by team B", output);
+		Assert.Contains("scene: Menu (1)", output.Substring(end));
+	}
+
+	[Fact]
+	public void PlayersServeIsPlayedAndItsRallyScored()
+	{
+		string output = Start.Run(ToMatch + "send ManagerGUI SkipIntro; wait 2; send btnServe OnPointerDown; send btnServe OnPointerExit; wait 8; show");
+		string rally = output.Substring(output.IndexOf("> send btnServe OnPointerExit"));
+		Assert.Contains("Starting hit", rally);
+		Assert.Contains("Point to team", rally);
+		Assert.DoesNotContain("serve time", rally);
+	}
+
+	[Fact]
+	public void PauseStopsTheClockAndResumeCountsDown()
+	{
+		string output = Start.Run(ToMatch + "send ManagerGUI PauseGame; wait 30; show; send ManagerGUI ResumeGame; wait 0.5; show; wait 20; show");
+		string[] shown = output.Split("> show").Skip(1).ToArray();
+		Assert.Contains("txtScoreB1: <color=white>0</color>", shown[0]);
+		Assert.Contains("txtCountdowns: 3", shown[1]);
+		Assert.Contains("txtScoreB1: <color=white>1</color>", shown[2]);
+	}
+}
+
+/// <summary>The rules that the match rests on, run in this process on the start's own court scene.</summary>
+public class MatchRuleTests
+{
+	static MatchRuleTests()
+	{
+		Environment.SetEnvironmentVariable("VOLLEY_DATA", Start.NewDataFolder());
+		Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		Scenes.Register();
+		Engine.LoadScene(1);
+		Engine.Step();
+	}
+
+	static ManagerGame NewMatch()
+	{
+		Engine.LoadScene(2);
+		for (int i = 0; i < 3; i++) Engine.Step();
+		ManagerGame game = ManagerGame.instance;
+		game.stateCurrent = ManagerGame.GameState.STATE_GAME;
+		return game;
+	}
+
+	[Fact]
+	public void SetsEndAtElevenWithTwoClearSevenInTheLastAndCourtsChangeEveryThird()
+	{
+		ManagerScore score = NewMatch().managerScore;
+		bool change = false;
+		var changes = new System.Collections.Generic.List<int>();
+		for (int i = 1; i <= 10; i++)
+		{
+			Assert.Equal(ManagerScore.ScoredResult.CONTINUE, score.AddScore(PlayerTeam.TEAM_A, "", ref change));
+			if (change) changes.Add(i);
+			Assert.Equal(ManagerScore.ScoredResult.CONTINUE, score.AddScore(PlayerTeam.TEAM_B, "", ref change));
+		}
+		Assert.Equal(new[] { 3, 6, 9 }, changes);
+		Assert.Equal(ManagerScore.ScoredResult.CONTINUE, score.AddScore(PlayerTeam.TEAM_A, "", ref change));
+		Assert.Equal(ManagerScore.ScoredResult.END_SET, score.AddScore(PlayerTeam.TEAM_A, "", ref change));
+		for (int i = 0; i < 10; i++) score.AddScore(PlayerTeam.TEAM_B, "", ref change);
+		Assert.Equal(ManagerScore.ScoredResult.END_SET, score.AddScore(PlayerTeam.TEAM_B, "", ref change));
+		for (int i = 0; i < 6; i++) Assert.Equal(ManagerScore.ScoredResult.CONTINUE, score.AddScore(PlayerTeam.TEAM_A, "", ref change));
+		Assert.Equal(ManagerScore.ScoredResult.END_MATCH, score.AddScore(PlayerTeam.TEAM_A, "", ref change));
+		Assert.Equal(PlayerTeam.TEAM_A, score.GetWinner());
+	}
+
+	[Theory]
+	[InlineData(-4f, 1f, "Untagged", 1, 0)]
+	[InlineData(-9f, 1f, "Untagged", 0, 1)]
+	[InlineData(3f, -2f, "Untagged", 0, 1)]
+	[InlineData(0f, 0f, "Net", 0, 1)]
+	public void RallyGoesByWhereTheBallFirstTouched(float x, float z, string tag, int pointsA, int pointsB)
+	{
+		ManagerGame game = NewMatch();
+		game.NotifyBallCollision(game.teamA.players[0], new Vector3(x, 0f, z), tag);
+		Assert.Equal(pointsA, game.managerScore.currentMatch.scoreTeamA);
+		Assert.Equal(pointsB, game.managerScore.currentMatch.scoreTeamB);
+		Assert.Equal(ManagerGame.GameState.STATE_POINT_MATCH, game.stateCurrent);
+	}
+}
