@@ -13,6 +13,8 @@ public static partial class Scenes
 		Add("Splash", Splash);
 		Add("Menu", Menu);
 		RegisterCourts();
+		Add("CharacterCustomization", CharacterCustomization);
+		Add("Cleanup", Cleanup);
 	}
 
 	static void Add(string name, Action build)

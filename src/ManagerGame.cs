@@ -72,6 +72,7 @@ public class ManagerGame : MonoBehaviour
     public bool debugDisableGui;
 
     ManagerCameraIntro camIntro;
+    CameraTracker cameraTracker;
     PlayerAI server;
     int[] nextServer = new int[2];
     float stateTimer;
@@ -99,6 +100,7 @@ public class ManagerGame : MonoBehaviour
             player.PlayerCreated(player.transform);
 
         camIntro = GameObject.Find("Intro_CamerasMobile").GetComponent<ManagerCameraIntro>();
+        cameraTracker = Camera.main.GetComponent<CameraTracker>();
         managerGUI.Configure();
         managerGUI.DrawPoint();
         ManagerVolleyGame.instance().NotifyGameplayCreated();
@@ -201,6 +203,8 @@ public class ManagerGame : MonoBehaviour
 
         ball.SetServe();
         ball.SetServePosition(serving);
+        cameraTracker.tracking = true;
+        cameraTracker.ForceLook();
         ballTarget = server;
         servicePlayed = false;
         RefereeAudio(1);

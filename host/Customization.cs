@@ -1,0 +1,9 @@
+// The CharacterCustomization scene.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void CharacterCustomization()
+	{
+	}
+}
