@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -42,15 +41,12 @@ public class MatchTests
 }
 
 /// <summary>The rules that the match rests on, run in this process on the start's own court scene.</summary>
+[Collection("Engine")]
 public class MatchRuleTests
 {
-	static MatchRuleTests()
+	public MatchRuleTests()
 	{
-		Environment.SetEnvironmentVariable("VOLLEY_DATA", Start.NewDataFolder());
-		Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
-		Scenes.Register();
-		Engine.LoadScene(1);
-		Engine.Step();
+		InProcess.Open();
 	}
 
 	static ManagerGame NewMatch()
