@@ -89,7 +89,7 @@ public static partial class Scenes
 
 	static GameObject OfflineGameplay()
 	{
-		GameObject root = new GameObject("Gameplay", typeof(ManagerGame), typeof(ManagerGesture), typeof(GUI_Pause));
+		GameObject root = new GameObject("Gameplay", typeof(ManagerGame), typeof(ManagerGesture), typeof(GUI_Pause), typeof(TeamCustomizationData));
 		ManagerGame game = root.GetComponent<ManagerGame>();
 		game.managerGesture = root.GetComponent<ManagerGesture>();
 		game.guiPause = root.GetComponent<GUI_Pause>();
@@ -146,6 +146,7 @@ public static partial class Scenes
 				Bone(model, "Volley_RightHand", 0.5f, 0.2f);
 				Bone(model, "Volley_LeftToeBase", 0f, -0.15f);
 				Bone(model, "Volley_RightToeBase", 0f, 0.15f);
+				Outfit(go);
 				Fill(player, "other", "footTrackL", "footTrackR", "neck");
 				team.players[member] = player;
 				players.Add(player);

@@ -113,6 +113,24 @@ public static partial class Scenes
 			toggle.onValueChanged.AddListener(on => menu.SetControlType(type));
 		}
 		Btn(settings, "btnBack", menu.Back, L.L_BACK);
+
+		// The coin dialogs, the failed purchase dialog with its ad module, and in the free edition the last court unlocked with coins
+		menu.newGameCoinsDialog = Panel(menu, "NewGameCoinsDialog");
+		Btn(menu.newGameCoinsDialog, "btnCloseNewGameCoins", menu.BtnClose_NotifyNewCoinRewards);
+		menu.firstRunBonusDialog = Panel(menu, "FirstRunBonusDialog");
+		Btn(menu.firstRunBonusDialog, "btnCloseFirstRunBonus", menu.BtnClose_FirstRunBonusDialog);
+		FailedPurchaseDialog failed = Panel(menu, "FailedPurchaseDialog").AddComponent<FailedPurchaseDialog>();
+		Btn(failed.gameObject, "btnOK", failed.Btn_OK_Pressed);
+		Btn(failed.gameObject, "btnEarnCoinsNow", failed.Btn_EarnCoinsNow_Pressed);
+		failed.adModule = new GameObject("FreeVersionAdModule").AddComponent<FreeVersionAdModule>();
+		failed.adModule.wallet = menu.wallet;
+		menu.wallet.failedPurchaseDialog = failed.gameObject;
+		if (Application.productName.Contains("Free"))
+		{
+			PurchaseLock court = level.transform.Find("btnLevel9").gameObject.AddComponent<PurchaseLock>();
+			court.key = "UnlockLevel9";
+			court.unlockButton = Btn(court.gameObject, "btnUnlock", court.Purchase, L.L_TITLE_BUY).gameObject;
+		}
 		Fill(menu);
 
 		Engine.buildingAsset = true;

@@ -98,6 +98,8 @@ public class ManagerGame : MonoBehaviour
         managerEvents.Reset();
         foreach (PlayerAI player in managerAI.players)
             player.PlayerCreated(player.transform);
+        DressTeam(teamA, squadIdTeamA, settings.teamGenderType);
+        DressTeam(teamB, squadIdTeamB, settings.teamGenderType);
 
         camIntro = GameObject.Find("Intro_CamerasMobile").GetComponent<ManagerCameraIntro>();
         cameraTracker = Camera.main.GetComponent<CameraTracker>();
@@ -109,6 +111,22 @@ public class ManagerGame : MonoBehaviour
             player.SetState(PlayerAI.PlayerState.INTRO);
         stateCurrent = GameState.STATE_INTRO;
         Debug.Log("Match: " + ManagerLanguages.instance.L_Squad(squadIdTeamA) + " - " + ManagerLanguages.instance.L_Squad(squadIdTeamB));
+    }
+
+    /// <summary>
+    /// Each player wears the outfit saved for its team and the match's gender type, as a squad's
+    /// configuration string: the character's mesh picks the upper and lower parts.
+    /// </summary>
+    void DressTeam(TeamAI _team, int _squadId, TeamCustomizationData.TeamGenderType _genderType)
+    {
+        TeamCustomizationData outfits = GetComponent<TeamCustomizationData>();
+        outfits.LoadCharacterDataFromPrefs(_squadId, _genderType);
+        foreach (PlayerAI player in _team.players)
+        {
+            CharacterCustomizationDataContainer c = outfits.teamData[player.teamMember];
+            player.GetComponent<PlayerCustomize>().ConfigurePlayer(c.skinIndex + ";" + c.hairIndex + ";" + c.characterIndex + ";" + c.characterIndex
+                + ";" + c.hatIndex + ";" + c.glassesIndex + ";" + c.facialHairIndex + ";" + c.facialHairIndex);
+        }
     }
 
     public TeamAI GetTeam(int _team)

@@ -57,16 +57,38 @@ public class PlayerCustomize : MonoBehaviour {
 		}
 		//now call ConfigurePlayer to fully outfit our character
 		if (_bShow) {
-			// Uses the last stored configure string; this class never assigns m_szConfigureString,
-			// so it is whatever a subclass or serialized data left.
+			// Uses the last configure string that ConfigurePlayer stored.
 			ConfigurePlayer(m_szConfigureString);
 		}
 	}
 
 	/// <summary>
-	/// The body is empty, so any outfit request currently leaves every non-body part hidden.
+	/// The string is a squad's configuration: the skin, then for each part type in order (hair, upper, lower, hat,
+	/// glasses, and for men the facial hair top and bottom) the index of the part shown among those of that type,
+	/// -1 for none. Parts of the types that the string does not reach are hidden.
 	/// </summary>
 	public void ConfigurePlayer(string _szConfigureString) {
-		
+		m_szConfigureString = _szConfigureString;
+		string[] values = _szConfigureString.Split(';');
+		m_BodyMaterial.SetTexture("_MainTex", Resources.Load("Players/Skin" + values[0]) as Texture);
+
+		int[] index = new int[values.Length];
+		string shown = string.Empty;
+		foreach (CustomizeSkinPart cs in m_Parts) {
+			if (cs.type == CustomizePartType.BODY) {
+				continue;
+			}
+			int field = (int)cs.type + 1;
+			Renderer r = cs.part.GetComponent<Renderer>();
+			r.enabled = field < values.Length && int.Parse(values[field]) == index[field]++;
+			if (r.enabled) {
+				shown += " " + cs.name;
+				//parts that show skin take the body material
+				if (cs.changeMaterial) {
+					r.material = m_BodyMaterial;
+				}
+			}
+		}
+		Debug.Log("ConfigurePlayer " + name + " (" + _szConfigureString + "):" + shown);
 	}
 }

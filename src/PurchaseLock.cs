@@ -13,9 +13,11 @@ public class PurchaseLock : MonoBehaviour {
     void Start () {
         // Requires an object named WalletManager in the scene; otherwise this throws at start.
         wallet = GameObject.Find("WalletManager").GetComponent<WalletManager>();
+        // An item bought before (its key stored) starts unlocked
+        isLocked = isLocked && !PlayerPrefs.HasKey(key);
         Button myButton = gameObject.GetComponent<Button>();
-        myButton.interactable = true;
-        unlockButton.SetActive(false);
+        myButton.interactable = !isLocked;
+        unlockButton.SetActive(isLocked);
     }
     // Update is called once per frame
     void Update () {

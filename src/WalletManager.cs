@@ -6,6 +6,7 @@ using UnityEngine;
 public class WalletManager : MonoBehaviour
 {
     const string coinsKey = "GameCoins";
+    public GameObject failedPurchaseDialog;
 
     public int GetCoins()
     {
@@ -20,13 +21,14 @@ public class WalletManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Spends the price only when there are enough coins.
+    /// Spends the price only when there are enough coins; otherwise shows the failed purchase dialog.
     /// </summary>
     public bool PurchaseItem(int _price)
     {
         if (GetCoins() < _price)
         {
             Debug.Log("Wallet: not enough game coins for " + _price);
+            failedPurchaseDialog.SetActive(true);
             return false;
         }
         PlayerPrefs.SetInt(coinsKey, GetCoins() - _price);
