@@ -39,6 +39,11 @@ public static partial class Scenes
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0f, 6f, -14f);
 		new GameObject("Intro_CamerasMobile", typeof(ManagerCameraIntro));
+		Regia regia = new GameObject("Regia", typeof(Regia)).GetComponent<Regia>();
+		Vector3[] spots = { new Vector3(-12f, 3f, -7f), new Vector3(12f, 3f, -7f), new Vector3(0f, 5f, 9f) };
+		regia._listCamera = new GameObject[spots.Length];
+		for (int i = 0; i < spots.Length; i++)
+			Blank("ReplayCamera" + i, regia.transform).AddComponent<Camera>().gameObject.AddComponent<SmoothLookAt>().transform.position = spots[i];
 
 		GameObject referee = new GameObject("Referee", typeof(Referee));
 		referee.transform.position = new Vector3(0f, 0f, 5f);
@@ -91,6 +96,7 @@ public static partial class Scenes
 	{
 		GameObject root = new GameObject("Gameplay", typeof(ManagerGame), typeof(ManagerGesture), typeof(GUI_Pause));
 		ManagerGame game = root.GetComponent<ManagerGame>();
+		game.replayManager = root.AddComponent<EZReplayManager>();
 		game.managerGesture = root.GetComponent<ManagerGesture>();
 		game.guiPause = root.GetComponent<GUI_Pause>();
 
@@ -102,6 +108,7 @@ public static partial class Scenes
 		ball.AddComponent<AudioReplay>();
 		game.ball = ball.AddComponent<Ball>();
 		Fill(game.ball, "ballTrail", "ballShadow");
+		ball.GetComponent<AudioReplay>().audioClips = Sounds(game.ball);
 
 		game.managerGUI = Blank("ManagerGUI", root.transform).AddComponent<ManagerGUI>();
 		Fill(game.managerGUI);
@@ -130,6 +137,7 @@ public static partial class Scenes
 			{
 				GameObject go = Blank((team == game.teamA ? "PlayerA" : "PlayerB") + member, root.transform);
 				go.layer = DelayedStartLayer;
+				go.tag = "Player";
 				go.transform.position = new Vector3(team.teamSign * 5.5f, 0f, member == 0 ? 2f : -2f);
 				go.AddComponent<AudioSource>();
 				go.AddComponent<AudioReplay>();
@@ -147,6 +155,7 @@ public static partial class Scenes
 				Bone(model, "Volley_LeftToeBase", 0f, -0.15f);
 				Bone(model, "Volley_RightToeBase", 0f, 0.15f);
 				Fill(player, "other", "footTrackL", "footTrackR", "neck");
+				go.GetComponent<AudioReplay>().audioClips = Sounds(player);
 				team.players[member] = player;
 				players.Add(player);
 			}
@@ -155,6 +164,12 @@ public static partial class Scenes
 		}
 		game.managerAI.players = players.ToArray();
 		return root;
+	}
+
+	/// <summary>The clips of the script's random sounds, that its AudioReplay plays back by name.</summary>
+	static List<AudioClip> Sounds(MonoBehaviour script)
+	{
+		return script.GetType().GetFields().Where(f => f.FieldType == typeof(RandomSound)).SelectMany(f => ((RandomSound)f.GetValue(script)).soundsList).ToList();
 	}
 
 	static void Bone(Transform model, string name, float height, float side)

@@ -56,6 +56,7 @@ public class ManagerGame : MonoBehaviour
     public ManagerGUI managerGUI;
     public ManagerScore managerScore = new ManagerScore();
     public ManagerGameEvents managerEvents = new ManagerGameEvents();
+    public EZReplayManager replayManager;
     public TeamAI managerAI;
     public TeamAI teamA;
     public TeamAI teamB;
@@ -98,6 +99,9 @@ public class ManagerGame : MonoBehaviour
         managerEvents.Reset();
         foreach (PlayerAI player in managerAI.players)
             player.PlayerCreated(player.transform);
+        replayManager.markObject(ball.gameObject);
+        foreach (PlayerAI player in managerAI.players)
+            replayManager.markObject(player.gameObject);
 
         camIntro = GameObject.Find("Intro_CamerasMobile").GetComponent<ManagerCameraIntro>();
         cameraTracker = Camera.main.GetComponent<CameraTracker>();
@@ -208,6 +212,8 @@ public class ManagerGame : MonoBehaviour
         ballTarget = server;
         servicePlayed = false;
         RefereeAudio(1);
+        managerEvents.Reset();
+        replayManager.record();
         stateCurrent = GameState.STATE_GAME;
         stateTimer = 0f;
         if (verbose)
@@ -365,8 +371,24 @@ public class ManagerGame : MonoBehaviour
         stateTimer = 0f;
     }
 
+    /// <summary>
+    /// After the point the rally's most interesting moment, if it has one, is played back for as
+    /// long again; then live play goes on.
+    /// </summary>
     void EndPoint()
     {
+        int position = 0;
+        float time = 0f;
+        if (EZReplayManager.getCurrentMode() == EZReplayManager.Mode.RECORD && managerEvents.GetMostInterestingTime(ref position, ref time))
+        {
+            replayManager.play(position);
+            stateTimer = 0f;
+            return;
+        }
+        replayManager.stop();
+        foreach (Regia regia in FindObjectsOfType<Regia>())
+            regia.Disable();
+
         if (lastResult == ManagerScore.ScoredResult.END_MATCH)
         {
             PlayerTeam winner = managerScore.GetWinner();

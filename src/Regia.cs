@@ -82,6 +82,8 @@ public class Regia : MonoBehaviour
 			idx++;
 			
         }
+		if(best!=prevBest && minDistance <= _minDistance)
+			Debug.Log("Regia camera: " + _listCamera[best].name);
 		prevBest = best;
 		// A fixed camera is enabled only within _minDistance. All others were switched off in the
 		// loop above.
