@@ -56,6 +56,7 @@ public class ManagerGame : MonoBehaviour
     public ManagerGUI managerGUI;
     public ManagerScore managerScore = new ManagerScore();
     public ManagerGameEvents managerEvents = new ManagerGameEvents();
+    public EZReplayManager replayManager;
     public TeamAI managerAI;
     public TeamAI teamA;
     public TeamAI teamB;
@@ -100,6 +101,9 @@ public class ManagerGame : MonoBehaviour
             player.PlayerCreated(player.transform);
         DressTeam(teamA, squadIdTeamA, settings.teamGenderType);
         DressTeam(teamB, squadIdTeamB, settings.teamGenderType);
+        replayManager.markObject(ball.gameObject);
+        foreach (PlayerAI player in managerAI.players)
+            replayManager.markObject(player.gameObject);
 
         camIntro = GameObject.Find("Intro_CamerasMobile").GetComponent<ManagerCameraIntro>();
         cameraTracker = Camera.main.GetComponent<CameraTracker>();
@@ -226,6 +230,8 @@ public class ManagerGame : MonoBehaviour
         ballTarget = server;
         servicePlayed = false;
         RefereeAudio(1);
+        managerEvents.Reset();
+        replayManager.record();
         stateCurrent = GameState.STATE_GAME;
         stateTimer = 0f;
         if (verbose)
@@ -383,8 +389,24 @@ public class ManagerGame : MonoBehaviour
         stateTimer = 0f;
     }
 
+    /// <summary>
+    /// After the point the rally's most interesting moment, if it has one, is played back for as
+    /// long again; then live play goes on.
+    /// </summary>
     void EndPoint()
     {
+        int position = 0;
+        float time = 0f;
+        if (EZReplayManager.getCurrentMode() == EZReplayManager.Mode.RECORD && managerEvents.GetMostInterestingTime(ref position, ref time))
+        {
+            replayManager.play(position);
+            stateTimer = 0f;
+            return;
+        }
+        replayManager.stop();
+        foreach (Regia regia in FindObjectsOfType<Regia>())
+            regia.Disable();
+
         if (lastResult == ManagerScore.ScoredResult.END_MATCH)
         {
             PlayerTeam winner = managerScore.GetWinner();
