@@ -62,10 +62,11 @@ public static partial class Scenes
 				part.AddComponent<MeshRenderer>();
 			Model(fan.transform, fan.GetComponent<Pubblico>());
 		}
-		GameObject billboard = new GameObject("PubblicoBillboard", typeof(MeshRenderer), typeof(PubblicoBillboard));
+		GameObject billboard = new GameObject("PubblicoBillboard", typeof(MeshRenderer), typeof(PubblicoBillboard), typeof(NeckTracker));
 		billboard.tag = "Pubblico";
 		billboard.transform.position = new Vector3(0f, 0f, -9f);
 		Fill(billboard.GetComponent<PubblicoBillboard>());
+		Fill(billboard.GetComponent<NeckTracker>());
 
 		new GameObject("btnServe", typeof(SetPointerEvents));
 		Fill(new GameObject("Monitor", typeof(MeshRenderer), typeof(Monitor)).GetComponent<Monitor>());
@@ -154,6 +155,7 @@ public static partial class Scenes
 				Bone(model, "Volley_RightHand", 0.5f, 0.2f);
 				Bone(model, "Volley_LeftToeBase", 0f, -0.15f);
 				Bone(model, "Volley_RightToeBase", 0f, 0.15f);
+				Blank("BlobShadow", go.transform).AddComponent<BlobShadow>();
 				Outfit(go);
 				Fill(player, "other", "footTrackL", "footTrackR", "neck");
 				go.GetComponent<AudioReplay>().audioClips = Sounds(player);

@@ -98,7 +98,10 @@ public class ManagerGame : MonoBehaviour
         managerScore.Reset();
         managerEvents.Reset();
         foreach (PlayerAI player in managerAI.players)
+        {
             player.PlayerCreated(player.transform);
+            player.GetComponentInChildren<BlobShadow>().LinkToBone();
+        }
         DressTeam(teamA, squadIdTeamA, settings.teamGenderType);
         DressTeam(teamB, squadIdTeamB, settings.teamGenderType);
         replayManager.markObject(ball.gameObject);
@@ -244,7 +247,8 @@ public class ManagerGame : MonoBehaviour
     }
 
     /// <summary>
-    /// Mixed teams have a man as the first member and a woman as the second.
+    /// Mixed teams have a woman as the first member and a man as the second, as TeamCustomizationData
+    /// keeps them.
     /// </summary>
     public bool IsPlayerMale(PlayerTeam _teamId, int _teamMember)
     {
@@ -255,7 +259,7 @@ public class ManagerGame : MonoBehaviour
             case TeamCustomizationData.TeamGenderType.Female:
                 return false;
             default:
-                return _teamMember == 0;
+                return _teamMember == 1;
         }
     }
 
