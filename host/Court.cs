@@ -64,7 +64,7 @@ public static partial class Scenes
 
 		new GameObject("btnServe", typeof(SetPointerEvents));
 		Fill(new GameObject("Monitor", typeof(MeshRenderer), typeof(Monitor)).GetComponent<Monitor>());
-		new GameObject("DebugConsole", typeof(DebugConsole));
+		CourtDebugTools(net);
 	}
 
 	/// <summary>The object's blank model: an Animation holding a placeholder clip for each clip field of the script.</summary>

@@ -5,5 +5,6 @@ public static partial class Scenes
 {
 	static void CharacterCustomization()
 	{
+		CustomizationDebugTools();
 	}
 }

@@ -16,6 +16,7 @@ public static partial class Scenes
 		new GameObject("MenuMusic", typeof(MenuMusic));
 		new GameObject("InputManager", typeof(InputManager));
 		new GameObject("EventSystem", typeof(EventSystem));
+		MenuPieces();
 		SceneFadeIn fade = new GameObject("SceneFadeIn", typeof(Image)).AddComponent<SceneFadeIn>();
 		fade.img = fade.GetComponent<Image>();
 

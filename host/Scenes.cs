@@ -80,5 +80,6 @@ public static partial class Scenes
 	static void Splash()
 	{
 		new GameObject("Splash").AddComponent<global::Splash>();
+		SplashPieces();
 	}
 }

@@ -195,6 +195,9 @@ public class DebugPlayers : MonoBehaviour {
 			playerShow = null;
 		}
 		
+		ManagerTournament.TournamentSquad squad = ManagerTournament.singleton.m_Squads[squadIdTeam];
+		string[] confs = { squad.m_ConfString0, squad.m_ConfString1, squad.m_ConfString2, squad.m_ConfString3 };
+		PlayerCustomize(squadMember, (squadMember < 2) ? squad.m_MeshType0 : squad.m_MeshType1, confs[squadMember], squadMember < 2);
 		playerShow.transform.rotation = q;
 	}
 

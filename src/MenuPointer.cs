@@ -25,6 +25,10 @@ public class MenuPointer : MonoBehaviour {
 		mouseY = Input.mousePosition.y;
 	}
 	
+	void OnGUI () {
+		OnGUI_Pointer();
+	}
+	
 	/// <summary>
 	/// Poors a texture in the position of the mouse.
 	/// Called from GUI cycles.

@@ -483,6 +483,10 @@ namespace UnityEngine
 			ResumeCoroutines(WaitKind.Frame);
 			RunInvokes();
 			foreach (Animation animation in Object.FindObjectsOfType<Animation>()) animation.Advance(Time.deltaTime);
+			// The Animator's IK pass, on the scripts beside it
+			foreach (Animator animator in Object.FindObjectsOfType<Animator>())
+				if (animator.enabled)
+					foreach (MonoBehaviour mb in animator.GetComponents<MonoBehaviour>()) if (mb.started && mb.enabled) Call(mb, "OnAnimatorIK", 0);
 			Broadcast("LateUpdate");
 			if (beforeGUI != null) beforeGUI();
 			Broadcast("OnGUI");

@@ -262,10 +262,20 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public void Play(int stateNameHash) { }
-		public void Stop() { }
-		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
-		public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime) { }
+		public int state;
+		public bool playing;
+		public float[] ikPositionWeights = new float[4];
+		public bool isMatchingTarget;
+		public Vector3 matchPosition;
+
+		public void Play(int stateNameHash) { state = stateNameHash; playing = true; }
+		public void Stop() { playing = false; }
+		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { ikPositionWeights[(int)goal] = value; }
+		public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime)
+		{
+			isMatchingTarget = true;
+			this.matchPosition = matchPosition;
+		}
 	}
 
 	public class Rigidbody : Component
