@@ -70,7 +70,7 @@ public static partial class Scenes
 
 		new GameObject("btnServe", typeof(SetPointerEvents));
 		Fill(new GameObject("Monitor", typeof(MeshRenderer), typeof(Monitor)).GetComponent<Monitor>());
-		new GameObject("DebugConsole", typeof(DebugConsole));
+		CourtDebugTools(net);
 	}
 
 	/// <summary>The object's blank model: an Animation holding a placeholder clip for each clip field of the script.</summary>
@@ -100,6 +100,7 @@ public static partial class Scenes
 		game.replayManager = root.AddComponent<EZReplayManager>();
 		game.managerGesture = root.GetComponent<ManagerGesture>();
 		game.guiPause = root.GetComponent<GUI_Pause>();
+		Fill(game.guiPause);
 
 		GameObject ball = Blank("Ball", root.transform);
 		ball.tag = "Ball";

@@ -16,6 +16,7 @@ public static partial class Scenes
 			Outfit(character);
 			character.AddComponent<PlayerCustomizeMe>().customize = customize[i];
 		}
+		CustomizationDebugTools();
 	}
 
 	/// <summary>The body and, for each other part type, six parts, enough for the highest index the saved outfits name; upper and lower show skin.</summary>
