@@ -101,6 +101,8 @@ public static partial class Scenes
 		game.managerGesture = root.GetComponent<ManagerGesture>();
 		game.guiPause = root.GetComponent<GUI_Pause>();
 		Fill(game.guiPause);
+		game.guiPause.exitTextRect = new Rect(0f, 0f, 200f, 60f);
+		game.guiPause.resumeTextRect = new Rect(0f, 0f, 200f, 60f);
 
 		GameObject ball = Blank("Ball", root.transform);
 		ball.tag = "Ball";
