@@ -1,5 +1,7 @@
 // The Menu scene (build index 1): ManagerMenu with its pages and their buttons, the menu's managers and the prefabs they load.
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using SmartLocalization.Editor;
 using UnityEngine;
 using UnityEngine.Events;
@@ -43,6 +45,27 @@ public static partial class Scenes
 		GameObject newOrContinue = menu.pnlNewOrContinue = Panel(menu, "pnlNewOrContinue", L.L_TOURNAMENT);
 		Btn(newOrContinue, "btnNewTournament", menu.NewTournament, L.L_TOURNAMENT_GAME_NEW);
 		Btn(newOrContinue, "btnContinue", menu.LoadTournament, L.L_TOURNAMENT_GAME_LOAD);
+		// The saved tournament's next match, drawn by Continue while this page is still shown
+		menu.tournamentFlagA = Blank("tournamentFlagA", newOrContinue.transform).AddComponent<Image>();
+		Blank("Name", menu.tournamentFlagA.transform).AddComponent<Text>();
+		menu.tournamentFlagB = Blank("tournamentFlagB", newOrContinue.transform).AddComponent<Image>();
+		Blank("Name", menu.tournamentFlagB.transform).AddComponent<Text>();
+
+		// The bracket, read in hierarchy order: flag rows (TeamTournament) of 8, 8, 4, 4, 2, 2, 1, 1 from the first round
+		// to the final, and connectors (ArrowTournament) of 4, 4, 2, 2, 1, 1 with the final's dash
+		GameObject standings = menu.pnlStandings = Panel(menu, "pnlStandings", L.L_TITLE_TOURNAMENT_PAGE);
+		menu.pnlStandingsChartContainer = Blank("Chart", standings.transform);
+		Rows(menu.pnlStandingsChartContainer, "TeamTournament", "Flag", typeof(RawImage), 8, 8, 4, 4, 2, 2, 1, 1);
+		Rows(menu.pnlStandingsChartContainer, "ArrowTournament", "Arrow", typeof(Image), 4, 4, 2, 2, 1, 1, 1);
+		Btn(standings, "btnNextMatch", menu.NewGameTournament, L.L_TOURNAMENT_NEXT_MATCH);
+		Btn(standings, "btnBack", menu.Back, L.L_BACK);
+
+		// The champion and knock-out page: the winner's flag, then the headline and the winner line
+		GameObject end = menu.pnlTournamentEnd = Panel(menu, "pnlTournamentEnd");
+		Blank("Flag", end.transform).AddComponent<Image>();
+		Blank("txtHeadline", end.transform).AddComponent<Text>();
+		Blank("txtWinner", end.transform).AddComponent<Text>();
+		Btn(end, "btnBack", menu.Back, L.L_BACK);
 
 		GameObject speed = menu.pnlDifficulty = Panel(menu, "pnlDifficulty", L.L_TITLE_SELECT_DIFFICULTY);
 		Fill(Blank("imgMatchType", speed.transform).AddComponent<RawImage>().gameObject.AddComponent<setMatchTypeIcon>());
@@ -113,6 +136,12 @@ public static partial class Scenes
 			toggle.onValueChanged.AddListener(on => menu.SetControlType(type));
 		}
 		Btn(settings, "btnBack", menu.Back, L.L_BACK);
+		RateMeModule rateMe = menu.rateMeModule = new GameObject("RateMeModule", typeof(RateMeModuleReset)).AddComponent<RateMeModule>();
+		rateMe.ratingDialog = Blank("ratingDialog", rateMe.transform);
+		Btn(rateMe.ratingDialog, "btnRateNow", rateMe.OnRateNow);
+		Btn(rateMe.ratingDialog, "btnRemindMe", rateMe.OnRemindMe);
+		Btn(rateMe.ratingDialog, "btnNoThanks", rateMe.OnNoThanks);
+		rateMe.ratingDialog.SetActive(false);
 		Fill(menu);
 
 		Engine.buildingAsset = true;
@@ -126,10 +155,24 @@ public static partial class Scenes
 		tournament.GetComponent<ManagerTournament>().m_SquadDesc = squads;
 		tournament.GetComponent<ManagerTournament>().m_FlagsPath = "GUI/menu_new/Elements/Flags/";
 
-		// ManagerMenu reads the pages' contents when it wakes: the scene wakes with every page shown, then shows the main page only
+		// ManagerMenu reads the pages' contents when it wakes: the scene wakes with every page shown, then shows only the
+		// page it opened (the main page, or the tournament's when a tournament match comes back)
 		Engine.EndLoad();
-		foreach (Transform page in canvas.transform) page.gameObject.SetActive(page.gameObject == menu.pnlMainMode);
+		GameObject opened = ((Dictionary<Menu.MenuPageId, GameObject>)typeof(ManagerMenu).GetField("menus", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu))[menu.menuPageCurr];
+		foreach (Transform page in canvas.transform) page.gameObject.SetActive(page.gameObject == opened);
 		Engine.BeginLoad();
+	}
+
+	/// <summary>The standings page's rows of one tag, their items numbered across the rows.</summary>
+	static void Rows(GameObject chart, string tag, string item, System.Type image, params int[] counts)
+	{
+		int n = 0;
+		foreach (int count in counts)
+		{
+			GameObject row = Blank(tag, chart.transform);
+			row.tag = tag;
+			for (int i = 0; i < count; i++) Blank(item + n++, row.transform).AddComponent(image);
+		}
 	}
 
 	static GameObject Panel(ManagerMenu menu, string name, L title = L.L_NONE)

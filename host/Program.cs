@@ -158,6 +158,8 @@ public static class Program
 		{
 			foreach (Text text in go.GetComponents<Text>())
 				if (text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " / "));
+			foreach (RawImage image in go.GetComponents<RawImage>())
+				if (image.enabled && image.texture != null) Console.WriteLine("  " + go.name + ": image " + image.texture.name);
 			Selectable[] selectables = go.GetComponents<Selectable>();
 			if (selectables.Length > 0)
 				Console.WriteLine("  [" + go.name + "]" + (selectables.All(s => s.interactable) ? "" : " (off)") + (selectables.OfType<Toggle>().Any(t => t.isOn) ? " (on)" : ""));

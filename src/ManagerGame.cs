@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -413,10 +414,37 @@ public class ManagerGame : MonoBehaviour
         return GUI.Button(new Rect(Screen.width - 110, 10, 100, 60), ManagerLanguages.instance.L(ManagerLanguages.eLocalizedStrings.L_PAUSE));
     }
 
+    /// <summary>
+    /// Back to the menu. A tournament match played to its end goes back to the tournament with its
+    /// result: the player's open play gets its winner; a win puts the player's squad in its slot
+    /// (-1) of the next stage's play and opens the bracket, or after the final the champion page;
+    /// a loss opens the knock-out page. A tournament that is over for the player keeps no team, so
+    /// its save is no longer one to continue.
+    /// </summary>
     public void ExitGame()
     {
         Time.timeScale = 1f;
-        ManagerVolleyGame.instance().currentPage = Menu.MenuPageId.MAIN_MENU;
+        ManagerVolleyGame settings = ManagerVolleyGame.instance();
+        settings.currentPage = Menu.MenuPageId.MAIN_MENU;
+        if (settings.levelMode == GameplayMode.GAMEPLAY_ARCADE && stateCurrent == GameState.STATE_END_MATCH)
+        {
+            ManagerTournament tournament = ManagerTournament.singleton;
+            bool won = managerScore.GetWinner() == PlayerTeam.TEAM_A;
+            List<ManagerTournament.TournamentPlays> open = tournament.m_Plays.FindAll(p => p.m_PlayerTeam && p.m_Winner == PlayerTeam.TEAM_NONE);
+            open[0].m_Winner = (open[0].m_SquadIdA == squadIdTeamA) == won ? PlayerTeam.TEAM_A : PlayerTeam.TEAM_B;
+            settings.wonLastTournamentMatch = won;
+            settings.currentPage = won ? Menu.MenuPageId.TOURNAMENT_WIN : Menu.MenuPageId.TOURNAMENT_LOSE;
+            if (won && open.Count > 1)
+            {
+                if (open[1].m_SquadIdA == -1)
+                    open[1].m_SquadIdA = squadIdTeamA;
+                else
+                    open[1].m_SquadIdB = squadIdTeamA;
+                settings.currentPage = Menu.MenuPageId.TOURNAMENT_PAGE;
+            }
+            else
+                tournament.m_PlayerTeam = -1;
+        }
         SceneManager.LoadScene("Menu");
     }
 }

@@ -85,6 +85,8 @@ public class ManagerMenu : MonoBehaviour
     public GameObject nmAlertPanel;
     public Text nmAlertPanelText;
 
+    public RateMeModule rateMeModule;
+
     Toggle teamActiveToggle;
 
     public RawImage helpImage;                  //image displayed with help in game for tapping instructions
@@ -509,6 +511,13 @@ public class ManagerMenu : MonoBehaviour
         // a chosen page.
         menuPageNext = gameManager.currentPage;
         LoadPage();
+        // Only a tournament match opens the menu on a tournament page: its result is saved, and a
+        // won match may ask for a rating.
+        if (menuPageCurr == Menu.MenuPageId.TOURNAMENT_PAGE || menuPageCurr == Menu.MenuPageId.TOURNAMENT_WIN || menuPageCurr == Menu.MenuPageId.TOURNAMENT_LOSE)
+        {
+            SaveStatus();
+            rateMeModule.OnStart(ContainsAds());
+        }
 
         GameObject grid = null;
         Debug.Log("Squads Count: " + managerTournament.m_Squads.Count.ToString());

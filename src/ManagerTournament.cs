@@ -205,8 +205,11 @@ public class ManagerTournament : MonoBehaviour
 
         List<int> squadsId = new List<int>( );
 
-        // This flag is set but never cleared here, so calling the method again with another team
-        // leaves the earlier team still marked.
+        // Only the new player's squad is marked: the team of an earlier tournament plays as any other.
+        foreach( TournamentSquad squad in m_Squads )
+        {
+            squad.m_PlayerTeam = false;
+        }
         m_Squads[_iPlayerTeam].m_PlayerTeam = true;
         squadsId.Add( _iPlayerTeam );
         for( int i = 1; i < 16; i++ )

@@ -210,7 +210,7 @@ public class PlayerData {
 		// When fewer entries are stored than MAX_UNLOCK, the rest stay false from prepare.
 		for(int i = 0; i < data.Length; i++) {
 			//Check added in case the input data is bigger than expected, in case we extend MAX_UNLOCK in the future before releasing.
-			if(i >= MAX_UNLOCK) return;
+			if(i >= MAX_UNLOCK) break;
 			unlocked [i] = Convert.ToBoolean (data [i]);
 		}
 		// The stored int is cast to the enum without a range check.
