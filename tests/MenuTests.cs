@@ -8,7 +8,7 @@ public class MenuTests
 	const string MainToTeams = "click btnSinglePlayer; wait 1; click Quick game; wait 1; click btnSpeed0; wait 1; ";
 
 	/// <summary>What each show printed, in order.</summary>
-	static string[] Shown(string output)
+	internal static string[] Shown(string output)
 	{
 		return output.Split("> show").Skip(1).ToArray();
 	}

@@ -12,11 +12,6 @@ public class TournamentTests
 	/// <summary>The underarm pose twice a second: with it team A, the player's, wins the match.</summary>
 	static readonly string Win = string.Concat(Enumerable.Repeat("key U; wait 0.5; ", 1000));
 
-	static string[] Shown(string output)
-	{
-		return output.Split("> show").Skip(1).ToArray();
-	}
-
 	/// <summary>The bracket's flags on a shown standings page, by slot: 0-15 the first round, 16-23, 24-27, then the final.</summary>
 	static string[] Flags(string page)
 	{
@@ -33,7 +28,7 @@ public class TournamentTests
 	{
 		string output = Start.Run(ToTournament + NewTournament + "show; " + PlayNextMatch + "wait 600; show; click btnBack; wait 1; "
 			+ "click btnSinglePlayer; wait 1; click btnTournament; wait 1; show");
-		string[] pages = Shown(output);
+		string[] pages = MenuTests.Shown(output);
 		string[] flags = Flags(pages[0]);
 		Assert.Equal(30, flags.Length);
 		Assert.Equal(16, flags.Take(16).Distinct().Count());
@@ -51,11 +46,11 @@ public class TournamentTests
 		string data = Start.NewDataFolder();
 		string first = Start.Run(ToTournament + "show; " + NewTournament + "show; " + PlayNextMatch + "show", data);
 		string second = Start.Run(ToTournament + "show; click btnContinue; wait 1; show; " + PlayNextMatch + "show", data);
-		Assert.Contains("[btnContinue] (off)", Shown(first)[0]);
-		Assert.Contains("[btnContinue]\n", Shown(second)[0]);
-		Assert.Equal(Flags(Shown(first)[1]), Flags(Shown(second)[1]));
-		Assert.Contains("scene: scene_FortLauderdaleBeach (5)", Shown(first)[2]);
-		Assert.Contains("scene: scene_FortLauderdaleBeach (5)", Shown(second)[2]);
+		Assert.Contains("[btnContinue] (off)", MenuTests.Shown(first)[0]);
+		Assert.Contains("[btnContinue]\n", MenuTests.Shown(second)[0]);
+		Assert.Equal(Flags(MenuTests.Shown(first)[1]), Flags(MenuTests.Shown(second)[1]));
+		Assert.Contains("scene: scene_FortLauderdaleBeach (5)", MenuTests.Shown(first)[2]);
+		Assert.Contains("scene: scene_FortLauderdaleBeach (5)", MenuTests.Shown(second)[2]);
 		Assert.Equal(Opponent(first), Opponent(second));
 	}
 
@@ -66,7 +61,7 @@ public class TournamentTests
 		var free = new Dictionary<string, string> { { "VOLLEY_PRODUCT", "Beach Volley Free" } };
 		string first = Start.Run(ToTournament + NewTournament + PlayNextMatch + Win + "show; click btnRateNow; wait 1; show", data, free);
 		string second = Start.Run(ToTournament + "click btnContinue; wait 1; " + PlayNextMatch + Win + "show", data, free);
-		string[] won = Shown(first);
+		string[] won = MenuTests.Shown(first);
 		Assert.Contains("Match won by team A: Italy", first);
 		Assert.Contains("Title: Tournament", won[0]);
 		Assert.Contains("Italy_2", Flags(won[0]).Skip(16).Take(8));
@@ -76,8 +71,8 @@ public class TournamentTests
 
 		Assert.NotEqual(Opponent(first), Opponent(second));
 		Assert.Contains("Match won by team A: Italy", second);
-		Assert.Contains("Italy_2", Flags(Shown(second)[0]).Skip(24).Take(4));
-		Assert.DoesNotContain("[btnRateNow]", Shown(second)[0]);
+		Assert.Contains("Italy_2", Flags(MenuTests.Shown(second)[0]).Skip(24).Take(4));
+		Assert.DoesNotContain("[btnRateNow]", MenuTests.Shown(second)[0]);
 	}
 }
 
