@@ -119,7 +119,7 @@ public class ManagerTournament : MonoBehaviour
         for( int i = 0; i < 29; i++ )
         {
             // Squad names come from consecutive localized string ids starting at
-            // TOURNAMENTSQUAD001, so squad i uses that id plus i.
+            // L_TEAM_UNITED_STATES, so squad i uses that id plus i.
             ManagerLanguages.eLocalizedStrings localized = (ManagerLanguages.eLocalizedStrings)( (int)ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES + i );
 
             // Trim removes a trailing carriage return so the last field and the flag name are not
