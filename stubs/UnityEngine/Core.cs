@@ -166,7 +166,6 @@ namespace UnityEngine
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> up = new HashSet<KeyCode>();
-		static Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static Vector3 mousePosition;
 
 		/// <summary>The start calls this before a frame: keys pressed for this frame.</summary>
@@ -176,7 +175,6 @@ namespace UnityEngine
 			down = new HashSet<KeyCode>(pressed.Where(k => !held.Contains(k)));
 			held = new HashSet<KeyCode>(pressed.Concat(hold));
 		}
-		public static void SetAxis(string name, float value) { axes[name] = value; }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -188,7 +186,13 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
+		/// <summary>The default axes: the arrow keys, or A/D and W/S.</summary>
+		public static float GetAxis(string name)
+		{
+			if (name == "Horizontal") return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);
+			if (name == "Vertical") return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
+			return 0f;
+		}
 
 		public static KeyCode KeyFromName(string name)
 		{
