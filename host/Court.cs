@@ -1,4 +1,4 @@
-// The ten court scenes and the offline gameplay prefab that their ManagerGameplayCreator makes.
+// The ten court scenes and the offline and online gameplay prefabs that their ManagerGameplayCreator makes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,15 +16,19 @@ public static partial class Scenes
 		foreach (string name in names) Add(name, Court);
 		Engine.buildingAsset = true;
 		offlineGameplay = OfflineGameplay();
+		onlineGameplay = Gameplay("NetworkGame");
+		networkManager = NetworkManagerPrefab();
 		Engine.buildingAsset = false;
 	}
 
-	static GameObject offlineGameplay;
+	static GameObject offlineGameplay, onlineGameplay, networkManager;
 
 	static void Court()
 	{
 		ManagerGameplayCreator creator = new GameObject("ManagerGameplayCreator", typeof(ManagerGameplayCreator)).GetComponent<ManagerGameplayCreator>();
 		creator.offlineGameplay = offlineGameplay;
+		creator.onlineGameplay = onlineGameplay;
+		creator.networkManager = networkManager;
 		GameObject ground = new GameObject("Ground");
 		ground.AddComponent<BoxCollider>().size = new Vector3(80f, 1f, 80f);
 		ground.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
@@ -87,41 +91,45 @@ public static partial class Scenes
 		return model.transform;
 	}
 
+	/// <summary>What the offline gameplay shares with the online one, which ManagerNetworkGame takes: gestures, the pause menu, the GUI and the teams.</summary>
+	static GameObject Gameplay(string name, params Type[] manager)
+	{
+		GameObject root = new GameObject(name, manager.Concat(new[] { typeof(ManagerGesture), typeof(GUI_Pause) }).ToArray());
+		ManagerGUI gui = Blank("ManagerGUI", root.transform).AddComponent<ManagerGUI>();
+		Fill(gui);
+		gui.txtCountdowns.gameObject.AddComponent<Shadow>();
+		foreach (Text score in new[] { gui.txtTeamA, gui.txtTeamB, gui.txtScoreA1, gui.txtScoreB1 })
+			score.gameObject.SetActive(true);
+		foreach (GameObject bar in gui.pnlPowerBarRefs) Blank("Fill", bar.transform).AddComponent<Image>();
+		gui.powerBarA.percMaxValue = 50f;
+		gui.powerBarB.percMaxValue = 50f;
+
+		TeamAI teamA = Blank("TeamA", root.transform).AddComponent<TeamAI>();
+		TeamAI teamB = Blank("TeamB", root.transform).AddComponent<TeamAI>();
+		Blank("ManagerAI", root.transform).AddComponent<TeamAI>();
+		teamA.teamId = PlayerTeam.TEAM_A;
+		teamB.teamId = PlayerTeam.TEAM_B;
+		teamA.teamSign = 1f;
+		teamB.teamSign = -1f;
+		teamA.other = teamB;
+		teamB.other = teamA;
+		return root;
+	}
+
 	static GameObject OfflineGameplay()
 	{
-		GameObject root = new GameObject("Gameplay", typeof(ManagerGame), typeof(ManagerGesture), typeof(GUI_Pause));
+		GameObject root = Gameplay("Gameplay", typeof(ManagerGame));
 		ManagerGame game = root.GetComponent<ManagerGame>();
 		game.managerGesture = root.GetComponent<ManagerGesture>();
 		game.guiPause = root.GetComponent<GUI_Pause>();
-
-		GameObject ball = Blank("Ball", root.transform);
-		ball.tag = "Ball";
-		ball.AddComponent<SphereCollider>().radius = 0.11f;
-		ball.AddComponent<Rigidbody>();
-		ball.AddComponent<AudioSource>();
-		ball.AddComponent<AudioReplay>();
-		game.ball = ball.AddComponent<Ball>();
-		Fill(game.ball, "ballTrail", "ballShadow");
-
-		game.managerGUI = Blank("ManagerGUI", root.transform).AddComponent<ManagerGUI>();
-		Fill(game.managerGUI);
-		game.managerGUI.txtCountdowns.gameObject.AddComponent<Shadow>();
-		foreach (Text score in new[] { game.managerGUI.txtTeamA, game.managerGUI.txtTeamB, game.managerGUI.txtScoreA1, game.managerGUI.txtScoreB1 })
-			score.gameObject.SetActive(true);
-		foreach (GameObject bar in game.managerGUI.pnlPowerBarRefs) Blank("Fill", bar.transform).AddComponent<Image>();
-		game.managerGUI.powerBarA.percMaxValue = 50f;
-		game.managerGUI.powerBarB.percMaxValue = 50f;
-
-		game.teamA = Blank("TeamA", root.transform).AddComponent<TeamAI>();
-		game.teamB = Blank("TeamB", root.transform).AddComponent<TeamAI>();
-		game.managerAI = Blank("ManagerAI", root.transform).AddComponent<TeamAI>();
-		game.teamA.teamId = PlayerTeam.TEAM_A;
-		game.teamB.teamId = PlayerTeam.TEAM_B;
-		game.teamA.teamSign = 1f;
-		game.teamB.teamSign = -1f;
-		game.teamA.other = game.teamB;
-		game.teamB.other = game.teamA;
+		game.managerGUI = root.GetComponentInChildren<ManagerGUI>();
+		TeamAI[] teams = root.GetComponentsInChildren<TeamAI>();
+		game.teamA = teams[0];
+		game.teamB = teams[1];
+		game.managerAI = teams[2];
 		game.teamA.useGestures = true;
+		game.ball = BallPart(Blank("Ball", root.transform), typeof(Ball));
+
 		var players = new List<PlayerAI>();
 		foreach (TeamAI team in new[] { game.teamA, game.teamB })
 		{
@@ -129,24 +137,12 @@ public static partial class Scenes
 			for (int member = 0; member < 2; member++)
 			{
 				GameObject go = Blank((team == game.teamA ? "PlayerA" : "PlayerB") + member, root.transform);
-				go.layer = DelayedStartLayer;
 				go.transform.position = new Vector3(team.teamSign * 5.5f, 0f, member == 0 ? 2f : -2f);
-				go.AddComponent<AudioSource>();
-				go.AddComponent<AudioReplay>();
-				PlayerAI player = go.AddComponent<PlayerAI>();
+				PlayerAI player = PlayerPart(go, typeof(PlayerAI));
 				player.team = team;
 				player.teamId = team.teamId;
 				player.teamMember = member;
 				player.type = team.useGestures ? PlayerAI.PlayerType.AI_GESTURE : PlayerAI.PlayerType.AI;
-				Transform model = Model(go.transform, player);
-				player.animatedObject = model.GetComponent<Animation>();
-				Bone(model, "Volley_Spine", 1.1f, 0f);
-				Bone(model, "Volley_Neck", 1.6f, 0f);
-				Bone(model, "Volley_LeftHand", 0.5f, -0.2f);
-				Bone(model, "Volley_RightHand", 0.5f, 0.2f);
-				Bone(model, "Volley_LeftToeBase", 0f, -0.15f);
-				Bone(model, "Volley_RightToeBase", 0f, 0.15f);
-				Fill(player, "other", "footTrackL", "footTrackR", "neck");
 				team.players[member] = player;
 				players.Add(player);
 			}
@@ -155,6 +151,37 @@ public static partial class Scenes
 		}
 		game.managerAI.players = players.ToArray();
 		return root;
+	}
+
+	static Ball BallPart(GameObject go, Type type)
+	{
+		go.tag = "Ball";
+		go.AddComponent<SphereCollider>().radius = 0.11f;
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<AudioSource>();
+		go.AddComponent<AudioReplay>();
+		Ball ball = (Ball)go.AddComponent(type);
+		Fill(ball, "ballTrail", "ballShadow");
+		return ball;
+	}
+
+	/// <summary>A player with its blank model and the bones that PlayerAI looks for.</summary>
+	static PlayerAI PlayerPart(GameObject go, Type type)
+	{
+		go.layer = DelayedStartLayer;
+		go.AddComponent<AudioSource>();
+		go.AddComponent<AudioReplay>();
+		PlayerAI player = (PlayerAI)go.AddComponent(type);
+		Transform model = Model(go.transform, player);
+		player.animatedObject = model.GetComponent<Animation>();
+		Bone(model, "Volley_Spine", 1.1f, 0f);
+		Bone(model, "Volley_Neck", 1.6f, 0f);
+		Bone(model, "Volley_LeftHand", 0.5f, -0.2f);
+		Bone(model, "Volley_RightHand", 0.5f, 0.2f);
+		Bone(model, "Volley_LeftToeBase", 0f, -0.15f);
+		Bone(model, "Volley_RightToeBase", 0f, 0.15f);
+		Fill(player, "team", "other", "footTrackL", "footTrackR", "neck");
+		return player;
 	}
 
 	static void Bone(Transform model, string name, float height, float side)

@@ -15,6 +15,7 @@ public static partial class Scenes
 		new GameObject("PlayerPrefsInitializer", typeof(PlayerPrefsInitializer));
 		new GameObject("MenuMusic", typeof(MenuMusic));
 		new GameObject("InputManager", typeof(InputManager));
+		new GameObject("NetworkConstructor", typeof(NetworkConstructor));
 		new GameObject("EventSystem", typeof(EventSystem));
 		SceneFadeIn fade = new GameObject("SceneFadeIn", typeof(Image)).AddComponent<SceneFadeIn>();
 		fade.img = fade.GetComponent<Image>();
@@ -113,6 +114,51 @@ public static partial class Scenes
 			toggle.onValueChanged.AddListener(on => menu.SetControlType(type));
 		}
 		Btn(settings, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject online = menu.pnlMPMain = Panel(menu, "pnlMPMain", L.L_TITLE_MULTIPLAYER);
+		Btn(online, "btnHost", menu.SetupHost, L.L_HOST);
+		Btn(online, "btnJoin", menu.JoinMultiplayer, L.L_JOIN);
+		Btn(online, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject sets = menu.pnlMPMatchType = Panel(menu, "pnlMPMatchType", L.L_TITLE_SETS);
+		foreach (int count in new[] { 1, 3 }) Btn(sets, "btnSets" + count, () => menu.SetTotalSets(count));
+		Btn(sets, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject length = menu.pnlMPMatchLength = Panel(menu, "pnlMPMatchLength", L.L_TITLE_POINTS_PER_SET);
+		foreach (int points in new[] { 7, 11, 15 }) Btn(length, "btnPoints" + points, () => menu.SetSetLength(points));
+		Btn(length, "btnBack", menu.Back, L.L_BACK);
+
+		// The match name is read from the text of the input field; left empty, the game names the match itself
+		GameObject matchName = menu.pnlMPMatchName = Panel(menu, "pnlMPMatchName", L.L_TITLE_NAME_YOUR_MATCH);
+		menu.InputMatchName = Blank("InputMatchName", matchName.transform);
+		menu.InputMatchName.AddComponent<InputField>();
+		Blank("Text", menu.InputMatchName.transform).AddComponent<Text>();
+		Btn(matchName, "btnCreateMatch", menu.CreateMultiplayerMatch, L.L_HOST);
+		Btn(matchName, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject hostWaiting = menu.pnlMPHost = Panel(menu, "pnlMPHost", L.L_TITLE_WAITING);
+		menu.hostWaitingText = Blank("StatusText", hostWaiting.transform).AddComponent<Text>().gameObject;
+		Btn(hostWaiting, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject join = menu.pnlMPJoin = Panel(menu, "pnlMPJoin", L.L_TITLE_JOIN_MATCH);
+		menu.MatchListGrid = Blank("MatchListGrid", join.transform);
+		Btn(join, "btnRefresh", menu.RefreshMatchList);
+		Btn(join, "btnBack", menu.Back, L.L_BACK);
+
+		GameObject joining = menu.pnlMPClientJoining = Panel(menu, "pnlMPClientJoining", L.L_TITLE_JOINING);
+		menu.clientJoiningText = Label(joining.transform, "StatusText", L.L_JOINING_THE_MATCH).gameObject;
+
+		menu.nmAlertPanel = Blank("nmAlertPanel");
+		menu.nmAlertPanelText = Blank("nmAlertPanelText", menu.nmAlertPanel.transform).AddComponent<Text>();
+		Btn(menu.nmAlertPanel, "btnOK", menu.On_NMAlertButtonOK_Pressed);
+		menu.nmAlertPanel.SetActive(false);
+
+		Engine.buildingAsset = true;
+		GameObject match = menu.MatchListButtonPrefab = new GameObject("MatchListButton", typeof(Image), typeof(Button));
+		GameObject matchContent = Blank("Content", match.transform);
+		foreach (string text in new[] { "MatchName", "GameLengthText" }) Blank(text, matchContent.transform).AddComponent<Text>();
+		foreach (string image in new[] { "CountryFlag", "GenderSymbol", "SpeedIcon" }) Blank(image, matchContent.transform).AddComponent<Image>();
+		Engine.buildingAsset = false;
 		Fill(menu);
 
 		Engine.buildingAsset = true;

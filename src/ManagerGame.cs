@@ -1,11 +1,12 @@
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Runs one match on the court: the intro, each serve and rally, the scoring of the point, the
 /// court changes, and the end of the match.
 /// </summary>
-public class ManagerGame : MonoBehaviour
+public class ManagerGame : NetworkBehaviour
 {
     public enum GameplayDifficulty
     {
@@ -340,12 +341,12 @@ public class ManagerGame : MonoBehaviour
         ScorePoint(sideTeam.other, "in", PointSignal(sideTeam.other));
     }
 
-    Referee.RefereeState PointSignal(TeamAI _winner)
+    protected Referee.RefereeState PointSignal(TeamAI _winner)
     {
         return _winner.teamId == PlayerTeam.TEAM_A ? Referee.RefereeState.POINT_TEAM_A : Referee.RefereeState.POINT_TEAM_B;
     }
 
-    void ScorePoint(TeamAI _winner, string _reason, Referee.RefereeState _signal)
+    protected virtual void ScorePoint(TeamAI _winner, string _reason, Referee.RefereeState _signal)
     {
         SaveEvent(_winner.teamId == PlayerTeam.TEAM_A ? ManagerGameEvents.Events.POINT_TEAM_A : ManagerGameEvents.Events.POINT_TEAM_B);
         lastResult = managerScore.AddScore(_winner.teamId, _reason, ref changeCourt);
@@ -413,7 +414,7 @@ public class ManagerGame : MonoBehaviour
         return GUI.Button(new Rect(Screen.width - 110, 10, 100, 60), ManagerLanguages.instance.L(ManagerLanguages.eLocalizedStrings.L_PAUSE));
     }
 
-    public void ExitGame()
+    public virtual void ExitGame()
     {
         Time.timeScale = 1f;
         ManagerVolleyGame.instance().currentPage = Menu.MenuPageId.MAIN_MENU;

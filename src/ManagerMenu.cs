@@ -1197,6 +1197,9 @@ public class ManagerMenu : MonoBehaviour
 
     private void ShowNetworkError(string message = "A player has left the network game")
     {
+        showNetworkError = false;
+        nmAlertPanel.SetActive(true);
+        nmAlertPanelText.text = message;
     }
 
     public void On_NMAlertButtonOK_Pressed()

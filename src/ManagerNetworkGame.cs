@@ -1,12 +1,25 @@
+using System.Linq;
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>
-/// The online match's manager: both peers' game state and the ball's authority.
+/// The online match's manager: both peers' game state and the ball's authority. It is spawned on
+/// both peers once both have loaded the court, takes the court's NetworkGame parts and the four
+/// spawned players, and plays ManagerGame's match on each peer; the host spawns the ball, hands
+/// its authority to the side it flies to, and scores each point for both.
 /// </summary>
 public class ManagerNetworkGame : ManagerGame
 {
     public static new ManagerNetworkGame instance = null;
-    public bool IsGameComplete;
+    public GameObject networkBallPrefab;
+
+    /// <summary>
+    /// The game state each side last reported: the host's at 0, the joining side's at 1.
+    /// </summary>
+    GameState[] clientStates = new GameState[2];
+    bool ballOnHost = true;
+
+    public bool IsGameComplete { get { return stateCurrent == GameState.STATE_END_MATCH; } }
 
     void Awake()
     {
@@ -14,21 +27,103 @@ public class ManagerNetworkGame : ManagerGame
         instance = this;
     }
 
-    public void CleanUp()
+    public override void OnStartServer()
     {
+        NetworkServer.Spawn(Instantiate(networkBallPrefab));
     }
 
+    /// <summary>
+    /// The team whose players are this peer's own is played with gestures; the other one follows
+    /// its owner.
+    /// </summary>
+    public override void OnStartClient()
+    {
+        GameObject game = GameObject.Find("NetworkGame");
+        managerGesture = game.GetComponent<ManagerGesture>();
+        guiPause = game.GetComponent<GUI_Pause>();
+        managerGUI = game.GetComponentInChildren<ManagerGUI>();
+        TeamAI[] teams = game.GetComponentsInChildren<TeamAI>();
+        teamA = teams[0];
+        teamB = teams[1];
+        managerAI = teams[2];
+        managerAI.players = FindObjectsOfType<NetworkPlayer>().OrderBy(p => p.teamId).ThenBy(p => p.teamMember).ToArray<PlayerAI>();
+        foreach (TeamAI team in new[] { teamA, teamB })
+        {
+            team.players = managerAI.players.Where(p => p.teamId == team.teamId).ToArray();
+            team.useGestures = team.players[0].isLocalPlayer;
+            foreach (PlayerAI player in team.players)
+            {
+                player.team = team;
+                player.other = team.players[1 - player.teamMember];
+                player.type = team.useGestures ? PlayerAI.PlayerType.AI_GESTURE : PlayerAI.PlayerType.AI;
+            }
+        }
+    }
+
+    public void CleanUp()
+    {
+        Time.timeScale = 1f;
+    }
+
+    /// <summary>
+    /// A joining side reports the point state when its own server's serve time is over; the host
+    /// then scores that point.
+    /// </summary>
     public void SetClientState(int _clientId, ManagerGame.GameState _state)
     {
+        clientStates[_clientId] = _state;
+        if (_state == GameState.STATE_POINT_MATCH && stateCurrent == GameState.STATE_GAME && serveTeam == _clientId)
+            ScorePoint(GetTeam(1 - _clientId), "serve time", PointSignal(GetTeam(1 - _clientId)));
+    }
+
+    /// <summary>
+    /// The host scores each point and sends it to both peers; a joining side does not score by
+    /// itself.
+    /// </summary>
+    protected override void ScorePoint(TeamAI _winner, string _reason, Referee.RefereeState _signal)
+    {
+        if (isServer)
+        {
+            base.ScorePoint(_winner, _reason, _signal);
+            CallRpcScorePoint((int)_winner.teamId, _reason, (int)_signal);
+        }
+        else
+        {
+            NetworkPlayer.localPlayer.SendGameState(GameState.STATE_POINT_MATCH);
+        }
+    }
+
+    [ClientRpc]
+    void RpcScorePoint(int _winner, string _reason, int _signal)
+    {
+        if (!isServer)
+            base.ScorePoint(GetTeam(_winner), _reason, (Referee.RefereeState)_signal);
+    }
+
+    public override void ExitGame()
+    {
+        VolleyNetworkManager.instance.PrepareToLeaveGame();
     }
 
     public PlayerAI GetPlayerByNetId(uint _netId)
     {
-        return null;
+        return managerAI.players.FirstOrDefault(p => p.netId.Value == _netId);
     }
 
+    /// <summary>
+    /// The ball is simulated on the side it flies to: the joining side holds its authority, or the
+    /// host again.
+    /// </summary>
     public void SwitchBallAuthority(bool _toHost)
     {
+        if (_toHost == ballOnHost)
+            return;
+        ballOnHost = _toHost;
+        NetworkIdentity id = ball.GetComponent<NetworkIdentity>();
+        if (_toHost)
+            id.RemoveClientAuthority(VolleyNetworkManager.connections[1]);
+        else
+            id.AssignClientAuthority(VolleyNetworkManager.connections[1]);
     }
 
     public void SetBallObject(GameObject _ball)
@@ -36,7 +131,49 @@ public class ManagerNetworkGame : ManagerGame
         ball = _ball.GetComponent<Ball>();
     }
 
+    /// <summary>
+    /// A hit that came before the ball's authority is played now.
+    /// </summary>
     public void NotifyLocalAuthority()
     {
+        foreach (PlayerAI player in managerAI.players)
+            ((NetworkPlayer)player).NotifyLocalAuthority();
+    }
+
+    public void CallRpcScorePoint(int _winner, string _reason, int _signal)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcScorePoint called on client.");
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)2);
+        writer.WritePackedUInt32((uint)kRpcRpcScorePoint);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.WritePackedUInt32((uint)_winner);
+        writer.Write(_reason);
+        writer.WritePackedUInt32((uint)_signal);
+        SendRPCInternal(writer, 0, "RpcScorePoint");
+    }
+
+    protected static void InvokeRpcRpcScorePoint(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcScorePoint called on server.");
+            return;
+        }
+        ((ManagerNetworkGame)obj).RpcScorePoint((int)reader.ReadPackedUInt32(), reader.ReadString(), (int)reader.ReadPackedUInt32());
+    }
+
+    static int kRpcRpcScorePoint;
+
+    static ManagerNetworkGame()
+    {
+        ManagerNetworkGame.kRpcRpcScorePoint = 1392715436;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(ManagerNetworkGame), ManagerNetworkGame.kRpcRpcScorePoint, new NetworkBehaviour.CmdDelegate(ManagerNetworkGame.InvokeRpcRpcScorePoint));
+        NetworkCRC.RegisterBehaviour("ManagerNetworkGame", 0);
     }
 }

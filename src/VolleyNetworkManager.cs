@@ -226,9 +226,6 @@ public class VolleyNetworkManager : NetworkManager
     /// </summary>
     public void CleanupNew()
     {        
-        // Runs CleanupInit first, so cleanUpDone is already false and the body below always runs.
-        CleanupInit();
-
         if (!cleanUpDone)
         {
             cleanUpDone = true;
@@ -685,7 +682,7 @@ public class VolleyNetworkManager : NetworkManager
         CleanupNew();
     }
 
-    void OnClientError(NetworkConnection conn, int errorCode)
+    public override void OnClientError(NetworkConnection conn, int errorCode)
     {
         Debug.Log("VolleyNetworkManager::OnClientError() errorCode = "+ errorCode);
         CleanupNew();

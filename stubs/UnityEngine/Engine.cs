@@ -53,6 +53,8 @@ namespace UnityEngine
 		public static bool buildingAsset;
 		public static List<KeyValuePair<string, Action>> buildScenes = new List<KeyValuePair<string, Action>>();
 		public static Action beforeGUI;
+		// The network's once-a-frame poll, while a host or client runs.
+		internal static Action poll;
 		public static Scene activeScene;
 
 		internal enum WaitKind { Frame, Seconds, Fixed, EndOfFrame, Other }
@@ -469,6 +471,7 @@ namespace UnityEngine
 			Time.timeSinceLevelLoad += Time.deltaTime;
 			Time.realtimeSinceStartup += FrameTime;
 			Time.frameCount++;
+			if (poll != null) poll();
 
 			foreach (MonoBehaviour mb in Behaviours())
 				if (!mb.started && mb.enabled && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }

@@ -1,6 +1,10 @@
-// Stand-in for Unity's UNET (UnityEngine.Networking, .Match, .Types) and the legacy networking names src still uses.
+// Stand-in for Unity's UNET (UnityEngine.Networking, .Match, .Types) with its transport and matchmaker on this machine, and the legacy networking names src still uses.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using UnityEngine.Networking.Match;
 using UnityEngine.Networking.Types;
@@ -64,28 +68,51 @@ namespace UnityEngine.Networking.Match
 		public NetworkID networkId = NetworkID.Invalid;
 	}
 
+	// The matchmaker: each open match is a file, named by its networkId (the host's port), in the folder VOLLEY_MATCHES names.
 	public class NetworkMatch : MonoBehaviour
 	{
 		public delegate void BasicResponseDelegate(bool success, string extendedInfo);
 		public delegate void DataResponseDelegate<T>(bool success, string extendedInfo, T responseData);
 
+		internal static string MatchFile(NetworkID netId)
+		{
+			string dir = Settings.Get("VOLLEY_MATCHES", Path.Combine(Path.GetTempPath(), "volley-matches"));
+			Directory.CreateDirectory(dir);
+			return Path.Combine(dir, (ulong)netId + ".match");
+		}
+
+		static MatchInfo Info(NetworkID netId)
+		{
+			return new MatchInfo { address = "127.0.0.1", port = (int)netId, networkId = netId, nodeId = (NodeID)1 };
+		}
+
 		public Coroutine CreateMatch(string matchName, uint matchSize, bool matchAdvertise, string matchPassword, string publicClientAddress, string privateClientAddress, int eloScoreForMatch, int requestDomain, DataResponseDelegate<MatchInfo> callback)
 		{
+			MatchInfo info = Info((NetworkID)NetworkManager.Port);
+			File.WriteAllText(MatchFile(info.networkId), matchName);
+			callback(true, "", info);
 			return null;
 		}
 
 		public Coroutine ListMatches(int startPageNumber, int resultPageSize, string matchNameFilter, bool filterOutPrivateMatchesFromResults, int eloScoreTarget, int requestDomain, DataResponseDelegate<List<MatchInfoSnapshot>> callback)
 		{
+			List<MatchInfoSnapshot> matches = Directory.GetFiles(Path.GetDirectoryName(MatchFile(NetworkID.Invalid)), "*.match").OrderBy(f => f)
+				.Select(f => new MatchInfoSnapshot { name = File.ReadAllText(f), networkId = (NetworkID)ulong.Parse(Path.GetFileNameWithoutExtension(f)) }).ToList();
+			callback(true, "", matches);
 			return null;
 		}
 
 		public Coroutine JoinMatch(NetworkID netId, string matchPassword, string publicClientAddress, string privateClientAddress, int eloScoreForClient, int requestDomain, DataResponseDelegate<MatchInfo> callback)
 		{
+			bool open = File.Exists(MatchFile(netId));
+			callback(open, open ? "" : "The match is gone", open ? Info(netId) : null);
 			return null;
 		}
 
 		public Coroutine DestroyMatch(NetworkID netId, int requestDomain, BasicResponseDelegate callback)
 		{
+			File.Delete(MatchFile(netId));
+			callback(true, "");
 			return null;
 		}
 	}
@@ -131,6 +158,7 @@ namespace UnityEngine.Networking
 		public const short ObjectSpawn = 3;
 		public const short Owner = 4;
 		public const short Command = 5;
+		public const short LocalPlayerTransform = 6;
 		public const short LocalClientAuthority = 15;
 		public const short Connect = 32;
 		public const short Disconnect = 33;
@@ -388,7 +416,6 @@ namespace UnityEngine.Networking
 		public GameObject gameObject;
 	}
 
-	// The transport subclasses this and overrides SendBytes and Disconnect.
 	public class NetworkConnection
 	{
 		public int connectionId = -1;
@@ -410,6 +437,64 @@ namespace UnityEngine.Networking
 		internal virtual bool SendBytes(byte[] bytes, int channelId) { return false; }
 	}
 
+	// A connection's bytes, over TCP on 127.0.0.1, or straight to its other end for the host's own client. What is sent
+	// waits for the frame's poll; what comes is handed on whole message by whole message, to the server's side or the client's.
+	internal class Link : NetworkConnection
+	{
+		internal Socket socket;
+		internal Link peer;
+		internal bool toServer;
+		internal bool closed;
+		byte[] outgoing = new byte[0];
+		byte[] incoming = new byte[0];
+
+		internal bool Local { get { return peer != null; } }
+
+		internal override bool SendBytes(byte[] bytes, int channelId)
+		{
+			if (closed) return false;
+			outgoing = outgoing.Concat(bytes).ToArray();
+			return true;
+		}
+
+		public override void Disconnect()
+		{
+			base.Disconnect();
+			closed = true;
+			if (socket != null) socket.Close();
+		}
+
+		// False when the other end has gone.
+		internal bool Poll()
+		{
+			if (closed) return true;
+			SocketError error = SocketError.Success;
+			if (Local)
+				peer.incoming = peer.incoming.Concat(outgoing).ToArray();
+			else if (outgoing.Length > 0)
+				outgoing = outgoing.Skip(Math.Max(0, socket.Send(outgoing, 0, outgoing.Length, SocketFlags.None, out error))).ToArray();
+			if (Local) outgoing = new byte[0];
+			else if (socket.Poll(0, SelectMode.SelectRead))
+			{
+				byte[] bytes = new byte[Math.Max(1, socket.Available)];
+				int count = socket.Receive(bytes, 0, bytes.Length, SocketFlags.None, out error);
+				if (count <= 0) return false;
+				incoming = incoming.Concat(bytes.Take(count)).ToArray();
+			}
+			if (error != SocketError.Success && error != SocketError.WouldBlock) return false;
+			while (!closed && incoming.Length >= 4 && incoming.Length >= 4 + (incoming[0] | incoming[1] << 8))
+			{
+				int size = 4 + (incoming[0] | incoming[1] << 8);
+				NetworkReader reader = new NetworkReader(incoming.Take(size).ToArray());
+				incoming = incoming.Skip(size).ToArray();
+				reader.ReadUInt16();
+				short msgType = reader.ReadInt16();
+				if (toServer) NetworkServer.Handle(this, msgType, reader); else ClientScene.Handle(this, msgType, reader);
+			}
+			return true;
+		}
+	}
+
 	public class ConnectionConfig
 	{
 		public byte NetworkDropThreshold = 5;
@@ -429,6 +514,7 @@ namespace UnityEngine.Networking
 		public static bool active;
 		internal static List<NetworkConnection> connections = new List<NetworkConnection>();
 		internal static Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
+		internal static TcpListener listener;
 		static uint nextNetId = 1;
 
 		public static void RegisterHandler(short msgType, NetworkMessageDelegate handler) { handlers[msgType] = handler; }
@@ -449,6 +535,41 @@ namespace UnityEngine.Networking
 				if (conn != null && conn.isReady) conn.SendWriter(writer, channelId);
 		}
 
+		internal static void Accept()
+		{
+			Link conn = new Link { socket = listener.AcceptSocket(), toServer = true, connectionId = connections.Count };
+			conn.socket.Blocking = false;
+			conn.socket.NoDelay = true;
+			connections.Add(conn);
+			NetworkManager.singleton.OnServerConnect(conn);
+		}
+
+		internal static void Handle(Link conn, short msgType, NetworkReader reader)
+		{
+			NetworkMessageDelegate handler;
+			if (msgType == MsgType.Command) ClientScene.Invoke(reader);
+			else if (msgType == MsgType.Ready) NetworkManager.singleton.OnServerReady(conn);
+			else if (msgType == MsgType.AddPlayer) NetworkManager.singleton.OnServerAddPlayer(conn, reader.ReadInt16());
+			else if (msgType == MsgType.LocalPlayerTransform) ClientScene.Follow(reader);
+			else if (handlers.TryGetValue(msgType, out handler)) handler(new NetworkMessage { msgType = msgType, conn = conn, reader = reader });
+		}
+
+		// The other processes make the object from the same registered prefab; the host's own client shares the server's.
+		static void SendSpawn(NetworkConnection conn, NetworkIdentity id)
+		{
+			if (((Link)conn).Local) return;
+			NetworkWriter writer = new NetworkWriter();
+			writer.StartMessage(MsgType.ObjectSpawn);
+			writer.Write(id.assetId);
+			writer.Write(id.netId);
+			writer.Write(id.transform.position);
+			writer.Write(id.transform.rotation);
+			writer.Write(id.connectionToClient == conn);
+			writer.Write(id.connectionToClient == conn || id.clientAuthorityOwner == conn);
+			writer.FinishMessage();
+			conn.SendWriter(writer, 0);
+		}
+
 		public static void Spawn(GameObject obj)
 		{
 			NetworkIdentity id = obj.GetComponent<NetworkIdentity>();
@@ -459,13 +580,27 @@ namespace UnityEngine.Networking
 			}
 			if (id.netId.IsEmpty()) id.id = new NetworkInstanceId(nextNetId++);
 			id.serverFlag = true;
+			// The server holds the authority over what no client owns; a player's is its owner's.
+			id.authorityFlag = id.connectionToClient == null || ((Link)id.connectionToClient).Local;
+			id.localPlayerFlag = id.connectionToClient != null && id.authorityFlag;
 			NetworkIdentity.spawned[id.netId.Value] = id;
+			foreach (NetworkConnection conn in connections)
+				if (conn != null && conn.isReady) SendSpawn(conn, id);
+			foreach (NetworkBehaviour behaviour in obj.GetComponents<NetworkBehaviour>()) behaviour.OnStartServer();
+			if (NetworkClient.active) id.StartClient();
 		}
 
 		public static void Destroy(GameObject obj)
 		{
 			NetworkIdentity id = obj.GetComponent<NetworkIdentity>();
-			if (id != null) NetworkIdentity.spawned.Remove(id.netId.Value);
+			if (id != null && NetworkIdentity.spawned.Remove(id.netId.Value))
+			{
+				NetworkWriter writer = new NetworkWriter();
+				writer.StartMessage(MsgType.ObjectDestroy);
+				writer.Write(id.netId);
+				writer.FinishMessage();
+				SendWriterToReady(obj, writer, 0);
+			}
 			Object.Destroy(obj);
 		}
 
@@ -481,6 +616,9 @@ namespace UnityEngine.Networking
 			pc.playerControllerId = playerControllerId;
 			pc.gameObject = player;
 			conn.playerControllers.Add(pc);
+			// A connection that becomes ready is shown what is already spawned.
+			if (!conn.isReady)
+				foreach (NetworkIdentity shown in NetworkIdentity.spawned.Values) SendSpawn(conn, shown);
 			conn.isReady = true;
 			id.connectionToClient = conn;
 			Spawn(player);
@@ -496,6 +634,10 @@ namespace UnityEngine.Networking
 
 		public static void Shutdown()
 		{
+			if (listener != null) listener.Stop();
+			listener = null;
+			foreach (NetworkConnection conn in connections)
+				if (conn != null) conn.Disconnect();
 			active = false;
 			connections.Clear();
 			handlers.Clear();
@@ -584,12 +726,73 @@ namespace UnityEngine.Networking
 			readyConn.SendWriter(writer, 0);
 			return true;
 		}
+
+		// A command's or an RPC's bytes: the hash and the netId, then what the game's own code wrote.
+		internal static void Invoke(NetworkReader reader)
+		{
+			int hash = (int)reader.ReadPackedUInt32();
+			NetworkIdentity id;
+			if (NetworkIdentity.spawned.TryGetValue(reader.ReadPackedUInt32(), out id)) NetworkBehaviour.InvokeHandler(hash, id.gameObject, reader);
+		}
+
+		// A player that another process owns takes its owner's transform.
+		internal static void Follow(NetworkReader reader)
+		{
+			NetworkIdentity id;
+			if (!NetworkIdentity.spawned.TryGetValue(reader.ReadPackedUInt32(), out id) || id.isLocalPlayer) return;
+			id.transform.position = reader.ReadVector3();
+			id.transform.rotation = reader.ReadQuaternion();
+		}
+
+		internal static void Handle(Link conn, short msgType, NetworkReader reader)
+		{
+			NetworkIdentity id;
+			NetworkMessageDelegate handler;
+			if (msgType == MsgType.Rpc) Invoke(reader);
+			else if (msgType == MsgType.LocalPlayerTransform) Follow(reader);
+			else if (msgType == MsgType.ObjectSpawn)
+			{
+				string assetId = reader.ReadString();
+				NetworkInstanceId netId = reader.ReadNetworkId();
+				id = Object.Instantiate(Resources.prefabs[assetId], reader.ReadVector3(), reader.ReadQuaternion()).GetComponent<NetworkIdentity>();
+				id.id = netId;
+				id.localPlayerFlag = reader.ReadBoolean();
+				id.authorityFlag = reader.ReadBoolean();
+				NetworkIdentity.spawned[netId.Value] = id;
+				id.StartClient();
+			}
+			else if (msgType == MsgType.ObjectDestroy)
+			{
+				if (NetworkIdentity.spawned.TryGetValue(reader.ReadPackedUInt32(), out id) && NetworkIdentity.spawned.Remove(id.netId.Value)) Object.Destroy(id.gameObject);
+			}
+			else if (msgType == MsgType.LocalClientAuthority)
+			{
+				if (NetworkIdentity.spawned.TryGetValue(reader.ReadPackedUInt32(), out id)) id.SetAuthority(reader.ReadBoolean());
+			}
+			else if (msgType == MsgType.Scene)
+			{
+				// The host's own client is already in the server's scene.
+				if (!NetworkServer.active) SceneManagement.SceneManager.LoadScene(reader.ReadString());
+				NetworkManager.singleton.clientSceneChanged = true;
+			}
+			else if (NetworkManager.singleton.client.handlers.TryGetValue(msgType, out handler)) handler(new NetworkMessage { msgType = msgType, conn = conn, reader = reader });
+		}
+
+		// Spawned objects go with the client that saw them.
+		internal static void DestroyAll()
+		{
+			foreach (NetworkIdentity id in NetworkIdentity.spawned.Values.ToArray())
+				if (id != null) Object.Destroy(id.gameObject);
+			NetworkIdentity.spawned.Clear();
+		}
 	}
 
 	public sealed class NetworkIdentity : MonoBehaviour
 	{
 		internal static Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
 		internal NetworkInstanceId id;
+		// The Resources path of the prefab it was made from, which both processes have registered.
+		internal string assetId;
 		internal bool serverFlag;
 		internal bool clientFlag;
 		internal bool localPlayerFlag;
@@ -603,14 +806,44 @@ namespace UnityEngine.Networking
 		public bool hasAuthority { get { return authorityFlag; } }
 		public NetworkConnection connectionToClient { get; internal set; }
 
+		internal void StartClient()
+		{
+			clientFlag = true;
+			foreach (NetworkBehaviour behaviour in GetComponents<NetworkBehaviour>())
+			{
+				behaviour.OnStartClient();
+				if (isLocalPlayer) behaviour.OnStartLocalPlayer();
+			}
+		}
+
+		internal void SetAuthority(bool authority)
+		{
+			if (authorityFlag == authority) return;
+			authorityFlag = authority;
+			foreach (NetworkBehaviour behaviour in GetComponents<NetworkBehaviour>())
+				if (authority) behaviour.OnStartAuthority(); else behaviour.OnStopAuthority();
+		}
+
+		void SendAuthority(NetworkConnection conn, bool authority)
+		{
+			NetworkWriter writer = new NetworkWriter();
+			writer.StartMessage(MsgType.LocalClientAuthority);
+			writer.Write(netId);
+			writer.Write(authority);
+			writer.FinishMessage();
+			conn.SendWriter(writer, 0);
+		}
+
 		public bool AssignClientAuthority(NetworkConnection conn)
 		{
-			if (!isServer)
+			if (!isServer || clientAuthorityOwner != null)
 			{
-				Debug.LogError("AssignClientAuthority can only be call on the server for spawned objects.");
+				Debug.LogError("AssignClientAuthority for " + gameObject + " refused.");
 				return false;
 			}
 			clientAuthorityOwner = conn;
+			SetAuthority(false);
+			SendAuthority(conn, true);
 			return true;
 		}
 
@@ -622,6 +855,8 @@ namespace UnityEngine.Networking
 				return false;
 			}
 			clientAuthorityOwner = null;
+			SendAuthority(conn, false);
+			SetAuthority(true);
 			return true;
 		}
 	}
@@ -726,6 +961,12 @@ namespace UnityEngine.Networking
 		public NetworkMatch matchMaker;
 		public MatchInfo matchInfo;
 		public ConnectionConfig connectionConfig = new ConnectionConfig();
+		string serverSceneChanged;
+		internal bool clientSceneChanged;
+		bool clientConnected;
+
+		// The port the host listens on, on 127.0.0.1.
+		internal static int Port { get { return int.Parse(Settings.Get("VOLLEY_PORT", "7777")); } }
 
 		public void StartMatchMaker() { matchMaker = gameObject.AddComponent<NetworkMatch>(); }
 
@@ -735,18 +976,105 @@ namespace UnityEngine.Networking
 			matchMaker = null;
 		}
 
-		// The transport starts the server and the local client here.
-		internal void StartHost(MatchInfo info)
+		void Begin(MatchInfo info)
 		{
 			singleton = this;
 			matchInfo = info;
+			isNetworkActive = true;
+			DontDestroyOnLoad(gameObject);
+			foreach (KeyValuePair<string, GameObject> prefab in Resources.prefabs)
+			{
+				NetworkIdentity id = prefab.Value.GetComponent<NetworkIdentity>();
+				if (id != null) id.assetId = prefab.Key;
+			}
+			Engine.poll = Poll;
 		}
 
-		// The transport connects to the match's address here.
+		void BeginClient(Link connection)
+		{
+			client = new NetworkClient { connection = connection };
+			NetworkClient.active = true;
+			OnStartClient(client);
+			clientConnected = true;
+		}
+
+		internal void StartHost(MatchInfo info)
+		{
+			Begin(info);
+			NetworkServer.listener = new TcpListener(IPAddress.Loopback, info.port);
+			NetworkServer.listener.Start();
+			NetworkServer.active = true;
+			OnStartServer();
+			Link server = new Link { toServer = true, connectionId = 0 };
+			server.peer = new Link { peer = server };
+			NetworkServer.connections.Add(server);
+			BeginClient(server.peer);
+			OnServerConnect(server);
+		}
+
 		internal void StartClient(MatchInfo info)
 		{
-			singleton = this;
-			matchInfo = info;
+			Begin(info);
+			Link connection = new Link { socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp) };
+			try
+			{
+				connection.socket.Connect(IPAddress.Loopback, info.port);
+			}
+			catch (SocketException e)
+			{
+				OnClientError(connection, (int)e.SocketErrorCode);
+				return;
+			}
+			connection.socket.Blocking = false;
+			connection.socket.NoDelay = true;
+			BeginClient(connection);
+		}
+
+		// Once a frame from the engine's loop: new connections, what finished loading, the local players' transforms, then each link's bytes.
+		static void Poll()
+		{
+			NetworkManager manager = singleton;
+			while (NetworkServer.listener != null && NetworkServer.listener.Pending()) NetworkServer.Accept();
+			if (manager.serverSceneChanged != null)
+			{
+				string sceneName = manager.serverSceneChanged;
+				manager.serverSceneChanged = null;
+				manager.OnServerSceneChanged(sceneName);
+			}
+			if (manager.client != null && manager.clientConnected)
+			{
+				manager.clientConnected = false;
+				manager.OnClientConnect(manager.client.connection);
+			}
+			if (manager.client != null && manager.clientSceneChanged)
+			{
+				manager.clientSceneChanged = false;
+				manager.OnClientSceneChanged(manager.client.connection);
+			}
+			foreach (NetworkIdentity id in NetworkIdentity.spawned.Values.ToArray())
+			{
+				if (id == null || !id.isLocalPlayer) continue;
+				NetworkWriter writer = new NetworkWriter();
+				writer.StartMessage(MsgType.LocalPlayerTransform);
+				writer.Write(id.netId);
+				writer.Write(id.transform.position);
+				writer.Write(id.transform.rotation);
+				writer.FinishMessage();
+				if (NetworkServer.active) NetworkServer.SendWriterToReady(id.gameObject, writer, 0);
+				else if (manager.client != null) manager.client.connection.SendWriter(writer, 0);
+			}
+			foreach (NetworkConnection conn in NetworkServer.connections.ToArray())
+				if (!((Link)conn).Poll())
+				{
+					// The server lets a client that has gone take its players with it.
+					conn.Disconnect();
+					NetworkServer.DestroyPlayersForConnection(conn);
+				}
+			if (manager.client != null && !((Link)manager.client.connection).Poll())
+			{
+				manager.client.connection.Disconnect();
+				manager.OnClientError(manager.client.connection, (int)SocketError.ConnectionReset);
+			}
 		}
 
 		public void StopHost()
@@ -760,6 +1088,8 @@ namespace UnityEngine.Networking
 			if (!NetworkServer.active) return;
 			OnStopServer();
 			NetworkServer.Shutdown();
+			// The matchmaker lists a match while its host runs.
+			File.Delete(NetworkMatch.MatchFile(matchInfo.networkId));
 			StopMatchMaker();
 			isNetworkActive = false;
 		}
@@ -772,13 +1102,24 @@ namespace UnityEngine.Networking
 				client.Disconnect();
 				client.Shutdown();
 				client = null;
+				ClientScene.DestroyAll();
 			}
 			StopMatchMaker();
 			isNetworkActive = false;
 		}
 
-		// The transport loads the scene on the server and tells the clients.
-		public void ServerChangeScene(string newSceneName) { }
+		// The server loads the scene and tells every client, the host's own too.
+		public void ServerChangeScene(string newSceneName)
+		{
+			SceneManagement.SceneManager.LoadScene(newSceneName);
+			serverSceneChanged = newSceneName;
+			NetworkWriter writer = new NetworkWriter();
+			writer.StartMessage(MsgType.Scene);
+			writer.Write(newSceneName);
+			writer.FinishMessage();
+			foreach (NetworkConnection conn in NetworkServer.connections)
+				if (conn != null) conn.SendWriter(writer, 0);
+		}
 
 		public virtual void OnMatchCreate(bool success, string extendedInfo, MatchInfo matchInfo)
 		{
@@ -800,5 +1141,7 @@ namespace UnityEngine.Networking
 		public virtual void OnServerSceneChanged(string sceneName) { }
 		public virtual void OnClientConnect(NetworkConnection conn) { }
 		public virtual void OnClientSceneChanged(NetworkConnection conn) { }
+		// A client whose link to the server fails or is lost is told here.
+		public virtual void OnClientError(NetworkConnection conn, int errorCode) { }
 	}
 }
