@@ -179,7 +179,7 @@ public class ManagerGame : NetworkBehaviour
     /// The serving team's members take turns: each time the team wins the serve back, its other
     /// member serves.
     /// </summary>
-    void StartServe()
+    protected virtual void StartServe()
     {
         TeamAI serving = GetTeam(serveTeam);
         server = serving.players[nextServer[serveTeam]];
@@ -366,7 +366,7 @@ public class ManagerGame : NetworkBehaviour
         stateTimer = 0f;
     }
 
-    void EndPoint()
+    protected void EndPoint()
     {
         if (lastResult == ManagerScore.ScoredResult.END_MATCH)
         {

@@ -100,6 +100,34 @@ public class ManagerNetworkGame : ManagerGame
             base.ScorePoint(GetTeam(_winner), _reason, (Referee.RefereeState)_signal);
     }
 
+    /// <summary>
+    /// The host starts each serve on both peers; a joining side that has ended its intro or its
+    /// point waits for it.
+    /// </summary>
+    protected override void StartServe()
+    {
+        if (isServer)
+        {
+            SwitchBallAuthority(serveTeam == 0);
+            base.StartServe();
+            CallRpcStartServe();
+        }
+        else
+        {
+            stateCurrent = GameState.STATE_INTRO;
+        }
+    }
+
+    [ClientRpc]
+    void RpcStartServe()
+    {
+        if (isServer)
+            return;
+        if (stateCurrent == GameState.STATE_POINT_MATCH)
+            EndPoint();
+        base.StartServe();
+    }
+
     public override void ExitGame()
     {
         VolleyNetworkManager.instance.PrepareToLeaveGame();
@@ -111,8 +139,8 @@ public class ManagerNetworkGame : ManagerGame
     }
 
     /// <summary>
-    /// The ball is simulated on the side it flies to: the joining side holds its authority, or the
-    /// host again.
+    /// The ball is simulated on the side that serves it or that it flies to: the joining side holds
+    /// its authority, or the host again.
     /// </summary>
     public void SwitchBallAuthority(bool _toHost)
     {
@@ -158,6 +186,31 @@ public class ManagerNetworkGame : ManagerGame
         SendRPCInternal(writer, 0, "RpcScorePoint");
     }
 
+    public void CallRpcStartServe()
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcStartServe called on client.");
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)2);
+        writer.WritePackedUInt32((uint)kRpcRpcStartServe);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        SendRPCInternal(writer, 0, "RpcStartServe");
+    }
+
+    protected static void InvokeRpcRpcStartServe(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcStartServe called on server.");
+            return;
+        }
+        ((ManagerNetworkGame)obj).RpcStartServe();
+    }
+
     protected static void InvokeRpcRpcScorePoint(NetworkBehaviour obj, NetworkReader reader)
     {
         if (!NetworkClient.active)
@@ -169,11 +222,14 @@ public class ManagerNetworkGame : ManagerGame
     }
 
     static int kRpcRpcScorePoint;
+    static int kRpcRpcStartServe;
 
     static ManagerNetworkGame()
     {
         ManagerNetworkGame.kRpcRpcScorePoint = 1392715436;
         NetworkBehaviour.RegisterRpcDelegate(typeof(ManagerNetworkGame), ManagerNetworkGame.kRpcRpcScorePoint, new NetworkBehaviour.CmdDelegate(ManagerNetworkGame.InvokeRpcRpcScorePoint));
+        ManagerNetworkGame.kRpcRpcStartServe = -1206323127;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(ManagerNetworkGame), ManagerNetworkGame.kRpcRpcStartServe, new NetworkBehaviour.CmdDelegate(ManagerNetworkGame.InvokeRpcRpcStartServe));
         NetworkCRC.RegisterBehaviour("ManagerNetworkGame", 0);
     }
 }

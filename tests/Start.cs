@@ -13,7 +13,7 @@ public static class Start
 		return dir;
 	}
 
-	public static string Run(string commands, string dataFolder = null, Dictionary<string, string> settings = null)
+	public static ProcessStartInfo Info(string dataFolder = null, Dictionary<string, string> settings = null)
 	{
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll"))
 		{
@@ -25,7 +25,12 @@ public static class Start
 		info.Environment["VOLLEY_LANGUAGE"] = "English";
 		if (settings != null)
 			foreach (var pair in settings) info.Environment[pair.Key] = pair.Value;
-		using (Process p = Process.Start(info))
+		return info;
+	}
+
+	public static string Run(string commands, string dataFolder = null, Dictionary<string, string> settings = null)
+	{
+		using (Process p = Process.Start(Info(dataFolder, settings)))
 		{
 			var output = p.StandardOutput.ReadToEndAsync();
 			p.StandardInput.Write(commands.Replace("; ", "\n") + "\nquit\n");
