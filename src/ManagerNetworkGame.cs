@@ -6,17 +6,12 @@ using UnityEngine.Networking;
 /// The online match's manager: both peers' game state and the ball's authority. It is spawned on
 /// both peers once both have loaded the court, takes the court's NetworkGame parts and the four
 /// spawned players, and plays ManagerGame's match on each peer; the host spawns the ball, hands
-/// its authority to the side it flies to, and scores each point for both.
+/// its authority between the peers, and starts each serve and scores each point for both.
 /// </summary>
 public class ManagerNetworkGame : ManagerGame
 {
     public static new ManagerNetworkGame instance = null;
     public GameObject networkBallPrefab;
-
-    /// <summary>
-    /// The game state each side last reported: the host's at 0, the joining side's at 1.
-    /// </summary>
-    GameState[] clientStates = new GameState[2];
     bool ballOnHost = true;
 
     public bool IsGameComplete { get { return stateCurrent == GameState.STATE_END_MATCH; } }
@@ -71,14 +66,13 @@ public class ManagerNetworkGame : ManagerGame
     /// </summary>
     public void SetClientState(int _clientId, ManagerGame.GameState _state)
     {
-        clientStates[_clientId] = _state;
         if (_state == GameState.STATE_POINT_MATCH && stateCurrent == GameState.STATE_GAME && serveTeam == _clientId)
             ScorePoint(GetTeam(1 - _clientId), "serve time", PointSignal(GetTeam(1 - _clientId)));
     }
 
     /// <summary>
-    /// The host scores each point and sends it to both peers; a joining side does not score by
-    /// itself.
+    /// The host scores each point and sends it to both peers. On a joining side only its own
+    /// server's serve clock gets here, and it reports that to the host.
     /// </summary>
     protected override void ScorePoint(TeamAI _winner, string _reason, Referee.RefereeState _signal)
     {
@@ -102,7 +96,7 @@ public class ManagerNetworkGame : ManagerGame
 
     /// <summary>
     /// The host starts each serve on both peers; a joining side that has ended its intro or its
-    /// point waits for it.
+    /// point waits for it in the intro state.
     /// </summary>
     protected override void StartServe()
     {

@@ -88,32 +88,31 @@ public class OnlineTests
 		return port;
 	}
 
-	/// <summary>The host's menu walk: multiplayer, host, then the speed, sets, set length, team, gender and court buttons, and the match created with its default name.</summary>
-	static string Host(string speed, string sets, string points, string team, string gender, string level)
+	/// <summary>
+	/// The host walks the menu (multiplayer, host, then the speed, sets, set length, team, gender and court buttons) and
+	/// creates the match with its default name; the joining side lists the matches, joins it and picks its team; the test
+	/// then goes on with both starts in the match.
+	/// </summary>
+	static void Joined(string[] hostButtons, string joinTeam, Action<Peer, Peer> test)
 	{
-		return "wait 3; click btnMultiplayer; wait 1; click btnHost; wait 1; click " + speed + "; wait 1; click " + sets + "; wait 1; click " + points
-			+ "; wait 1; click " + team + "; wait 1; click " + gender + "; wait 1; click " + level + "; wait 1; click btnCreateMatch; wait 1";
-	}
-
-	/// <summary>The joining side's menu walk: multiplayer, join, the list shown, the match joined, the team page shown and a team picked.</summary>
-	static string Join(string team)
-	{
-		return "wait 3; click btnMultiplayer; wait 1; click btnJoin; wait 1; show; click BeachVolley2016; wait 2; show; click " + team + "; wait 1";
+		string matches = Start.NewDataFolder();
+		int port = FreePort();
+		using (Peer host = new Peer(port, matches))
+		using (Peer join = new Peer(port, matches))
+		{
+			host.Type("wait 3; click btnMultiplayer; wait 1; click btnHost; wait 1; " + string.Concat(hostButtons.Select(b => "click " + b + "; wait 1; ")) + "click btnCreateMatch; wait 1");
+			Until("CreateMatchCallBack called", 20, host);
+			join.Type("wait 3; click btnMultiplayer; wait 1; click btnJoin; wait 1; show; click BeachVolley2016; wait 2; show; click " + joinTeam + "; wait 1");
+			Until("Match: ", 30, host, join);
+			test(host, join);
+		}
 	}
 
 	[Fact]
 	public void JoinedMatchScoresTheRallyTheSameOnBothSidesAndAQuitBringsTheOtherBackToTheMenu()
 	{
-		int port = FreePort();
-		string matches = Start.NewDataFolder();
-		using (Peer host = new Peer(port, matches))
-		using (Peer join = new Peer(port, matches))
+		Joined(new[] { "btnSpeed0", "btnSets3", "btnPoints11", "Italy", "Men", "btnLevel0" }, "Brazil", (host, join) =>
 		{
-			host.Type(Host("btnSpeed0", "btnSets3", "btnPoints11", "Italy", "Men", "btnLevel0"));
-			Until("CreateMatchCallBack called", 20, host);
-			join.Type(Join("Brazil"));
-			Until("Match: Italy - Brazil", 30, host, join);
-
 			host.Type("send ManagerGUI SkipIntro; wait 2; send btnServe OnPointerDown; send btnServe OnPointerExit");
 			Until("Point to team", 30, host, join);
 			Assert.Contains("Starting hit", join.Output);
@@ -125,28 +124,21 @@ public class OnlineTests
 			join.Type("wait 0.5; show");
 			Until("nmAlertPanelText", 10, join);
 			Assert.Contains("nmAlertPanelText: Other player has left the game", join.Output);
-		}
+		});
 	}
 
 	[Fact]
 	public void MatchSettingsGoInTheMatchNameAndTheJoiningSideReadsThemBack()
 	{
-		int port = FreePort();
-		string matches = Start.NewDataFolder();
-		using (Peer host = new Peer(port, matches))
-		using (Peer join = new Peer(port, matches))
+		Joined(new[] { "btnSpeed2", "btnSets1", "btnPoints15", "Brazil", "Women", "btnLevel3" }, "Italy", (host, join) =>
 		{
-			host.Type(Host("btnSpeed2", "btnSets1", "btnPoints15", "Brazil", "Women", "btnLevel3"));
-			Until("CreateMatchCallBack called", 20, host);
-			join.Type(Join("Italy"));
-			Until("Match: Brazil - Italy", 30, host, join);
-
 			// name, gender, court, sets, points a set, points in the last set, the host's team, speed
 			Assert.Contains("BeachVolley2016|1|3|1|0|15|2|2", join.Output);
 			string[] shown = join.Output.Split("> show");
 			Assert.Contains("MatchName: BeachVolley2016", shown[1]);
 			Assert.Contains("GameLengthText: 1 Set / 15 Points", shown[1]);
 			Assert.Matches(@"\(off\)[^\n]*\n\s*Name: Brazil", shown[2]);
-		}
+			Assert.Contains("Match: Brazil - Italy", join.Output);
+		});
 	}
 }

@@ -74,17 +74,19 @@ namespace UnityEngine.Networking.Match
 		public delegate void BasicResponseDelegate(bool success, string extendedInfo);
 		public delegate void DataResponseDelegate<T>(bool success, string extendedInfo, T responseData);
 
-		internal static string MatchFile(NetworkID netId)
+		static string Folder
 		{
-			string dir = Settings.Get("VOLLEY_MATCHES", Path.Combine(Path.GetTempPath(), "volley-matches"));
-			Directory.CreateDirectory(dir);
-			return Path.Combine(dir, (ulong)netId + ".match");
+			get
+			{
+				string dir = Settings.Get("VOLLEY_MATCHES", Path.Combine(Path.GetTempPath(), "volley-matches"));
+				Directory.CreateDirectory(dir);
+				return dir;
+			}
 		}
 
-		static MatchInfo Info(NetworkID netId)
-		{
-			return new MatchInfo { address = "127.0.0.1", port = (int)netId, networkId = netId, nodeId = (NodeID)1 };
-		}
+		internal static string MatchFile(NetworkID netId) { return Path.Combine(Folder, (ulong)netId + ".match"); }
+
+		static MatchInfo Info(NetworkID netId) { return new MatchInfo { address = "127.0.0.1", port = (int)netId, networkId = netId }; }
 
 		public Coroutine CreateMatch(string matchName, uint matchSize, bool matchAdvertise, string matchPassword, string publicClientAddress, string privateClientAddress, int eloScoreForMatch, int requestDomain, DataResponseDelegate<MatchInfo> callback)
 		{
@@ -96,7 +98,7 @@ namespace UnityEngine.Networking.Match
 
 		public Coroutine ListMatches(int startPageNumber, int resultPageSize, string matchNameFilter, bool filterOutPrivateMatchesFromResults, int eloScoreTarget, int requestDomain, DataResponseDelegate<List<MatchInfoSnapshot>> callback)
 		{
-			List<MatchInfoSnapshot> matches = Directory.GetFiles(Path.GetDirectoryName(MatchFile(NetworkID.Invalid)), "*.match").OrderBy(f => f)
+			List<MatchInfoSnapshot> matches = Directory.GetFiles(Folder, "*.match").OrderBy(f => f)
 				.Select(f => new MatchInfoSnapshot { name = File.ReadAllText(f), networkId = (NetworkID)ulong.Parse(Path.GetFileNameWithoutExtension(f)) }).ToList();
 			callback(true, "", matches);
 			return null;
@@ -468,20 +470,25 @@ namespace UnityEngine.Networking
 		internal bool Poll()
 		{
 			if (closed) return true;
-			SocketError error = SocketError.Success;
 			if (Local)
-				peer.incoming = peer.incoming.Concat(outgoing).ToArray();
-			else if (outgoing.Length > 0)
-				outgoing = outgoing.Skip(Math.Max(0, socket.Send(outgoing, 0, outgoing.Length, SocketFlags.None, out error))).ToArray();
-			if (Local) outgoing = new byte[0];
-			else if (socket.Poll(0, SelectMode.SelectRead))
 			{
-				byte[] bytes = new byte[Math.Max(1, socket.Available)];
-				int count = socket.Receive(bytes, 0, bytes.Length, SocketFlags.None, out error);
-				if (count <= 0) return false;
-				incoming = incoming.Concat(bytes.Take(count)).ToArray();
+				peer.incoming = peer.incoming.Concat(outgoing).ToArray();
+				outgoing = new byte[0];
 			}
-			if (error != SocketError.Success && error != SocketError.WouldBlock) return false;
+			else
+			{
+				SocketError error = SocketError.Success;
+				if (outgoing.Length > 0)
+					outgoing = outgoing.Skip(Math.Max(0, socket.Send(outgoing, 0, outgoing.Length, SocketFlags.None, out error))).ToArray();
+				if (error != SocketError.Success && error != SocketError.WouldBlock) return false;
+				if (socket.Poll(0, SelectMode.SelectRead))
+				{
+					byte[] bytes = new byte[Math.Max(1, socket.Available)];
+					int count = socket.Receive(bytes, 0, bytes.Length, SocketFlags.None, out error);
+					if (count <= 0) return false;
+					incoming = incoming.Concat(bytes.Take(count)).ToArray();
+				}
+			}
 			while (!closed && incoming.Length >= 4 && incoming.Length >= 4 + (incoming[0] | incoming[1] << 8))
 			{
 				int size = 4 + (incoming[0] | incoming[1] << 8);
