@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Runs one match on the court: the intro, each serve and rally, the scoring of the point, the
 /// court changes, and the end of the match.
 /// </summary>
-public class ManagerGame : MonoBehaviour
+public class ManagerGame : NetworkBehaviour
 {
     public enum GameplayDifficulty
     {
@@ -96,6 +97,13 @@ public class ManagerGame : MonoBehaviour
         squadIdTeamB = settings.chooseTeamB;
         ball.ballSpeed = BALL_SPEED;
         Time.timeScale = settings.GetGameSpeed();
+        // An online match is played to the sets and lengths its host chose.
+        if (settings.isMultiplayer)
+        {
+            managerScore.countSet = settings.setCount;
+            managerScore.scoreToWinSet = settings.setLength;
+            managerScore.scoreToWinLastSet = settings.lastSetLength;
+        }
         managerScore.Reset();
         managerEvents.Reset();
         foreach (PlayerAI player in managerAI.players)
@@ -105,9 +113,13 @@ public class ManagerGame : MonoBehaviour
         }
         DressTeam(teamA, squadIdTeamA, settings.teamGenderType);
         DressTeam(teamB, squadIdTeamB, settings.teamGenderType);
-        replayManager.markObject(ball.gameObject);
-        foreach (PlayerAI player in managerAI.players)
-            replayManager.markObject(player.gameObject);
+        // The online match has no replays.
+        if (replayManager != null)
+        {
+            replayManager.markObject(ball.gameObject);
+            foreach (PlayerAI player in managerAI.players)
+                replayManager.markObject(player.gameObject);
+        }
 
         camIntro = GameObject.Find("Intro_CamerasMobile").GetComponent<ManagerCameraIntro>();
         cameraTracker = Camera.main.GetComponent<CameraTracker>();
@@ -204,7 +216,7 @@ public class ManagerGame : MonoBehaviour
     /// The serving team's members take turns: each time the team wins the serve back, its other
     /// member serves.
     /// </summary>
-    void StartServe()
+    protected virtual void StartServe()
     {
         TeamAI serving = GetTeam(serveTeam);
         server = serving.players[nextServer[serveTeam]];
@@ -235,7 +247,8 @@ public class ManagerGame : MonoBehaviour
         servicePlayed = false;
         RefereeAudio(1);
         managerEvents.Reset();
-        replayManager.record();
+        if (replayManager != null)
+            replayManager.record();
         stateCurrent = GameState.STATE_GAME;
         stateTimer = 0f;
         if (verbose)
@@ -369,12 +382,12 @@ public class ManagerGame : MonoBehaviour
         ScorePoint(sideTeam.other, "in", PointSignal(sideTeam.other));
     }
 
-    Referee.RefereeState PointSignal(TeamAI _winner)
+    protected Referee.RefereeState PointSignal(TeamAI _winner)
     {
         return _winner.teamId == PlayerTeam.TEAM_A ? Referee.RefereeState.POINT_TEAM_A : Referee.RefereeState.POINT_TEAM_B;
     }
 
-    void ScorePoint(TeamAI _winner, string _reason, Referee.RefereeState _signal)
+    protected virtual void ScorePoint(TeamAI _winner, string _reason, Referee.RefereeState _signal)
     {
         SaveEvent(_winner.teamId == PlayerTeam.TEAM_A ? ManagerGameEvents.Events.POINT_TEAM_A : ManagerGameEvents.Events.POINT_TEAM_B);
         lastResult = managerScore.AddScore(_winner.teamId, _reason, ref changeCourt);
@@ -398,7 +411,7 @@ public class ManagerGame : MonoBehaviour
     /// After the point the rally's most interesting moment, if it has one, is played back for as
     /// long again; then live play goes on.
     /// </summary>
-    void EndPoint()
+    protected void EndPoint()
     {
         int position = 0;
         float time = 0f;
@@ -408,7 +421,8 @@ public class ManagerGame : MonoBehaviour
             stateTimer = 0f;
             return;
         }
-        replayManager.stop();
+        if (replayManager != null)
+            replayManager.stop();
         foreach (Regia regia in FindObjectsOfType<Regia>())
             regia.Disable();
 
@@ -465,7 +479,7 @@ public class ManagerGame : MonoBehaviour
     /// a loss opens the knock-out page. A tournament that is over for the player keeps no team, so
     /// its save is no longer one to continue.
     /// </summary>
-    public void ExitGame()
+    public virtual void ExitGame()
     {
         Time.timeScale = 1f;
         ManagerVolleyGame settings = ManagerVolleyGame.instance();

@@ -96,6 +96,5 @@ public class ManagerGesture : MonoBehaviour
             _button.SetActive(!_button.activeSelf);
             yield return new WaitForSeconds(0.1f);
         }
-        _button.SetActive(false);
     }
 }
