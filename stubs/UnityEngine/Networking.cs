@@ -137,22 +137,6 @@ namespace UnityEngine.Networking
 	[AttributeUsage(AttributeTargets.Method)]
 	public class ClientAttribute : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Method)]
-	public class ServerAttribute : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SyncVarAttribute : Attribute
-	{
-		public string hook;
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public class NetworkSettingsAttribute : Attribute
-	{
-		public int channel = 0;
-		public float sendInterval = 0.1f;
-	}
-
 	public class MsgType
 	{
 		public const short ObjectDestroy = 1;
@@ -366,13 +350,6 @@ namespace UnityEngine.Networking
 		public Vector3 ReadVector3() { return new Vector3(ReadSingle(), ReadSingle(), ReadSingle()); }
 		public Quaternion ReadQuaternion() { return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle()); }
 		public NetworkInstanceId ReadNetworkId() { return new NetworkInstanceId(ReadPackedUInt32()); }
-
-		public GameObject ReadGameObject()
-		{
-			NetworkIdentity id;
-			NetworkIdentity.spawned.TryGetValue(ReadPackedUInt32(), out id);
-			return id == null ? null : id.gameObject;
-		}
 
 		public uint ReadPackedUInt32()
 		{
@@ -877,8 +854,6 @@ namespace UnityEngine.Networking
 		internal static Dictionary<int, CmdDelegate> invokers = new Dictionary<int, CmdDelegate>();
 		internal static Dictionary<int, Type> invokerClasses = new Dictionary<int, Type>();
 
-		uint dirtyBits;
-
 		NetworkIdentity view { get { return GetComponent<NetworkIdentity>(); } }
 
 		public bool isServer { get { return view != null && view.isServer; } }
@@ -887,9 +862,6 @@ namespace UnityEngine.Networking
 		public bool hasAuthority { get { return view != null && view.hasAuthority; } }
 		public NetworkInstanceId netId { get { return view == null ? new NetworkInstanceId(0) : view.netId; } }
 		public NetworkConnection connectionToClient { get { return view == null ? null : view.connectionToClient; } }
-		protected uint syncVarDirtyBits { get { return dirtyBits; } }
-
-		public void SetDirtyBit(uint dirtyBit) { dirtyBits |= dirtyBit; }
 
 		protected static void RegisterCommandDelegate(Type invokeClass, int cmdHash, CmdDelegate func) { Register(invokeClass, cmdHash, func); }
 		protected static void RegisterRpcDelegate(Type invokeClass, int rpcHash, CmdDelegate func) { Register(invokeClass, rpcHash, func); }
