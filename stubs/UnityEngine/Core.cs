@@ -317,8 +317,13 @@ namespace UnityEngine.SceneManagement
 
 		internal static void RaiseLoaded(Scene scene, Scene old)
 		{
-			if (sceneLoaded != null) sceneLoaded(scene, LoadSceneMode.Single);
-			if (activeSceneChanged != null) activeSceneChanged(old, scene);
+			// As in Unity, a handler that throws is logged and the others still run.
+			if (sceneLoaded != null)
+				foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+					try { handler(scene, LoadSceneMode.Single); } catch (Exception e) { Engine.LogException(e); }
+			if (activeSceneChanged != null)
+				foreach (Action<Scene, Scene> handler in activeSceneChanged.GetInvocationList())
+					try { handler(old, scene); } catch (Exception e) { Engine.LogException(e); }
 		}
 	}
 }
