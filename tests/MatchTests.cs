@@ -33,7 +33,7 @@ public class MatchTests
 	public void PauseStopsTheClockAndResumeCountsDown()
 	{
 		string output = Start.Run(ToMatch + "send ManagerGUI PauseGame; wait 30; show; send ManagerGUI ResumeGame; wait 0.5; show; wait 20; show");
-		string[] shown = output.Split("> show").Skip(1).ToArray();
+		string[] shown = MenuTests.Shown(output);
 		Assert.Contains("txtScoreB1: <color=white>0</color>", shown[0]);
 		Assert.Contains("txtCountdowns: 3", shown[1]);
 		Assert.Contains("txtScoreB1: <color=white>1</color>", shown[2]);

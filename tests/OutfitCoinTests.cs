@@ -22,9 +22,9 @@ public class OutfitCoinTests
 		var free = new Dictionary<string, string> { { "VOLLEY_PRODUCT", "Beach Volley Free" } };
 		string data = Start.NewDataFolder();
 		Assert.Contains("Wallet: 5 game coins", Start.Run("wait 3; click btnCloseNewGameCoins; wait 1; click btnCloseFirstRunBonus; wait 1", data, free));
-		string[] pages = Start.Run("wait 3; show; click btnSinglePlayer; wait 1; click Quick game; wait 1; click btnSpeed0; wait 1; "
+		string[] pages = MenuTests.Shown(Start.Run("wait 3; show; click btnSinglePlayer; wait 1; click Quick game; wait 1; click btnSpeed0; wait 1; "
 			+ "click Italy; wait 1; click Brazil; wait 1; click Men; wait 1; show; click btnUnlock; wait 1; show; "
-			+ "click btnEarnCoinsNow; wait 1; click btnUnlock; wait 1; show", data, free).Split("> show").Skip(1).ToArray();
+			+ "click btnEarnCoinsNow; wait 1; click btnUnlock; wait 1; show", data, free));
 		Assert.DoesNotContain("btnCloseNewGameCoins", pages[0]);
 		Assert.Contains("[btnLevel9] (off)", pages[1]);
 		Assert.Contains("[btnLevel9] (off)", pages[2]);

@@ -142,16 +142,12 @@ namespace UnityEngine.Networking
 		public const short ObjectDestroy = 1;
 		public const short Rpc = 2;
 		public const short ObjectSpawn = 3;
-		public const short Owner = 4;
 		public const short Command = 5;
 		public const short LocalPlayerTransform = 6;
 		public const short LocalClientAuthority = 15;
-		public const short Connect = 32;
-		public const short Disconnect = 33;
 		public const short Ready = 35;
 		public const short AddPlayer = 37;
 		public const short Scene = 39;
-		public const short Highest = 47;
 	}
 
 	public struct NetworkInstanceId
