@@ -72,7 +72,7 @@ public static partial class Scenes
 		Fill(billboard.GetComponent<PubblicoBillboard>());
 		Fill(billboard.GetComponent<NeckTracker>());
 
-		new GameObject("btnServe", typeof(SetPointerEvents));
+		new GameObject("btnServe", typeof(Image), typeof(SetPointerEvents));
 		Fill(new GameObject("Monitor", typeof(MeshRenderer), typeof(Monitor)).GetComponent<Monitor>());
 		CourtDebugTools(net);
 	}
@@ -140,6 +140,7 @@ public static partial class Scenes
 		game.managerAI = teams[2];
 		game.teamA.useGestures = true;
 		game.ball = BallPart(Blank("Ball", root.transform), typeof(Ball));
+		Voices(game);
 
 		var players = new List<PlayerAI>();
 		foreach (TeamAI team in new[] { game.teamA, game.teamB })
@@ -162,6 +163,15 @@ public static partial class Scenes
 		}
 		game.managerAI.players = players.ToArray();
 		return root;
+	}
+
+	/// <summary>The referee's and the crowd's audio sources and clips, that each serve and point play.</summary>
+	static void Voices(ManagerGame game)
+	{
+		game.audioReferee = Blank("AudioReferee", game.transform).AddComponent<AudioSource>();
+		game.audioPublic = Blank("AudioPublic", game.transform).AddComponent<AudioSource>();
+		game.refereeClips = (AudioClip[])Make(typeof(AudioClip[]), "refereeClips", null);
+		game.publicClips = (AudioClip[])Make(typeof(AudioClip[]), "publicClips", null);
 	}
 
 	static Ball BallPart(GameObject go, Type type)

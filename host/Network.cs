@@ -18,6 +18,7 @@ public static partial class Scenes
 		BallPart(ball, typeof(NetworkBall));
 		GameObject game = Resources.prefabs["Prefabs/Network/NetworkGameManager"] = new GameObject("NetworkGameManager", typeof(ManagerNetworkGame), typeof(TeamCustomizationData));
 		game.GetComponent<ManagerNetworkGame>().networkBallPrefab = ball;
+		Voices(game.GetComponent<ManagerNetworkGame>());
 
 		GameObject root = Resources.prefabs["Prefabs/Network/NetworkManager"] = new GameObject("NetworkManager", typeof(VolleyNetworkManager), typeof(MatchmakingInterface));
 		VolleyNetworkManager manager = root.GetComponent<VolleyNetworkManager>();

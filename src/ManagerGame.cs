@@ -122,6 +122,7 @@ public class ManagerGame : NetworkBehaviour
         }
 
         camIntro = GameObject.Find("Intro_CamerasMobile").GetComponent<ManagerCameraIntro>();
+        referee = FindObjectOfType<Referee>();
         cameraTracker = Camera.main.GetComponent<CameraTracker>();
         managerGUI.Configure();
         managerGUI.DrawPoint();
@@ -394,14 +395,15 @@ public class ManagerGame : NetworkBehaviour
         serveTeam = (int)_winner.teamId;
         managerGesture.DisableAll();
         ballTarget = null;
-        if (referee != null)
-            referee.ChangeState(_signal);
+        referee.ChangeState(_signal);
 
         foreach (PlayerAI player in managerAI.players)
             player.SetState(player.team == _winner ? PlayerAI.PlayerState.POINT_WIN : PlayerAI.PlayerState.POINT_LOSE);
 
         managerGUI.DrawPoint();
-        Debug.Log("Point to team " + (_winner.teamId == PlayerTeam.TEAM_A ? "A" : "B") + " (" + _reason + "): " + managerScore.currentMatch.scoreTeamA + "-" + managerScore.currentMatch.scoreTeamB + " sets " + managerScore.matches.Count);
+        // A point that ends a set is printed with that set's score, before the next set's 0-0.
+        ManagerScore.Match score = lastResult == ManagerScore.ScoredResult.CONTINUE ? managerScore.currentMatch : managerScore.matches[managerScore.matches.Count - 1];
+        Debug.Log("Point to team " + (_winner.teamId == PlayerTeam.TEAM_A ? "A" : "B") + " (" + _reason + "): " + score.scoreTeamA + "-" + score.scoreTeamB + " sets " + managerScore.matches.Count);
 
         stateCurrent = GameState.STATE_POINT_MATCH;
         stateTimer = 0f;
@@ -454,14 +456,12 @@ public class ManagerGame : NetworkBehaviour
 
     public void RefereeAudio(int _id)
     {
-        if (audioReferee != null && _id < refereeClips.Length)
-            audioReferee.PlayOneShot(refereeClips[_id]);
+        audioReferee.PlayOneShot(refereeClips[_id]);
     }
 
     public void PublicAudio(int _id)
     {
-        if (audioPublic != null && _id < publicClips.Length)
-            audioPublic.PlayOneShot(publicClips[_id]);
+        audioPublic.PlayOneShot(publicClips[_id]);
     }
 
     /// <summary>

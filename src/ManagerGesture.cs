@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using System.Collections;
 
 /// <summary>
@@ -89,11 +90,16 @@ public class ManagerGesture : MonoBehaviour
                 action.Disable();
     }
 
+    /// <summary>
+    /// The button flickers by its image and ends shown: the coroutine runs on the button, which
+    /// must stay active.
+    /// </summary>
     public IEnumerator buttonFlicker(GameObject _button)
     {
+        Image image = _button.GetComponent<Image>();
         for (int i = 0; i < 6; i++)
         {
-            _button.SetActive(!_button.activeSelf);
+            image.enabled = !image.enabled;
             yield return new WaitForSeconds(0.1f);
         }
     }

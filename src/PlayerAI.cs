@@ -399,6 +399,7 @@ public class PlayerAI : NetworkBehaviour
 
 	public void Show(bool _bShow)
 	{
+		GetComponent<PlayerCustomize>().Show(_bShow);
 	}
 	
 	public Vector3 GetPositionCurrent()

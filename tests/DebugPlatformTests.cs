@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -58,6 +59,7 @@ public class CheatPanelTests
 	{
 		if (toggle == "GUI") return !ManagerGame.instance.debugDisableGui;
 		if (toggle == "Pause") return Time.timeScale > 0f;
+		if (toggle == "Player") return ManagerGame.instance.managerAI.players.All(p => p.GetComponent<PlayerCustomize>().m_Parts.Any(part => part.type != PlayerCustomize.CustomizePartType.BODY && part.part.GetComponent<Renderer>().enabled));
 		return GameObject.Find(toggle) != null;
 	}
 
@@ -68,6 +70,7 @@ public class CheatPanelTests
 	[InlineData("Tree")]
 	[InlineData("GUI")]
 	[InlineData("Pause")]
+	[InlineData("Player")]
 	public void EachToggleTurnsItsPartOffThenOn(string toggle)
 	{
 		Engine.LoadScene(2);

@@ -20,13 +20,19 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void PlayersServeIsPlayedAndItsRallyScored()
+	public void PlayersServesArePlayedAndTheirRalliesScoredThroughTheButtonBackAfterItsFlicker()
 	{
-		string output = Start.Run(ToMatch + "send ManagerGUI SkipIntro; wait 2; send btnServe OnPointerDown; send btnServe OnPointerExit; wait 8; show");
-		string rally = output.Substring(output.IndexOf("> send btnServe OnPointerExit"));
-		Assert.Contains("Starting hit", rally);
-		Assert.Contains("Point to team", rally);
-		Assert.DoesNotContain("serve time", rally);
+		const string Serve = "send btnServe OnPointerDown; send btnServe OnPointerExit; ";
+		string output = Start.Run(ToMatch + "send ManagerGUI SkipIntro; wait 2; " + Serve + "wait 14; " + Serve + "wait 8");
+		string[] rallies = output.Split("> send btnServe OnPointerExit").Skip(1).ToArray();
+		Assert.Equal(2, rallies.Length);
+		foreach (string rally in rallies)
+		{
+			Assert.Contains("Starting hit", rally);
+			Assert.Contains("Point to team", rally);
+			Assert.DoesNotContain("serve time", rally);
+		}
+		Assert.DoesNotContain("? ", output);
 	}
 
 	[Fact]
@@ -81,16 +87,23 @@ public class MatchRuleTests
 	}
 
 	[Theory]
-	[InlineData(-4f, 1f, "Untagged", 1, 0)]
-	[InlineData(-9f, 1f, "Untagged", 0, 1)]
-	[InlineData(3f, -2f, "Untagged", 0, 1)]
-	[InlineData(0f, 0f, "Net", 0, 1)]
-	public void RallyGoesByWhereTheBallFirstTouched(float x, float z, string tag, int pointsA, int pointsB)
+	[InlineData(-4f, 1f, "Untagged", 1, 0, "pointTeamA")]
+	[InlineData(-9f, 1f, "Untagged", 0, 1, "pointOut")]
+	[InlineData(3f, -2f, "Untagged", 0, 1, "pointTeamB")]
+	[InlineData(0f, 0f, "Net", 0, 1, "net")]
+	public void RallyGoesByWhereTheBallFirstTouchedAndTheRefereeSignalsItAndTheCrowdReacts(float x, float z, string tag, int pointsA, int pointsB, string signal)
 	{
 		ManagerGame game = NewMatch();
 		game.NotifyBallCollision(game.teamA.players[0], new Vector3(x, 0f, z), tag);
 		Assert.Equal(pointsA, game.managerScore.currentMatch.scoreTeamA);
 		Assert.Equal(pointsB, game.managerScore.currentMatch.scoreTeamB);
 		Assert.Equal(ManagerGame.GameState.STATE_POINT_MATCH, game.stateCurrent);
+		Assert.True(UnityEngine.Object.FindObjectOfType<Referee>().GetComponent<Animation>().IsPlaying(signal));
+		Assert.True(game.audioReferee.isPlaying && game.audioPublic.isPlaying);
+		foreach (Pubblico fan in UnityEngine.Object.FindObjectsOfType<Pubblico>())
+		{
+			Assert.Equal(fan.teamId == pointsB, fan.needToEsult);
+			Assert.Equal(fan.teamId != pointsB, fan.needToProtest);
+		}
 	}
 }
