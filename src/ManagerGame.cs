@@ -488,7 +488,10 @@ public class ManagerGame : NetworkBehaviour
         {
             ManagerTournament tournament = ManagerTournament.singleton;
             bool won = managerScore.GetWinner() == PlayerTeam.TEAM_A;
-            List<ManagerTournament.TournamentPlays> open = tournament.m_Plays.FindAll(p => p.m_PlayerTeam && p.m_Winner == PlayerTeam.TEAM_NONE);
+            List<ManagerTournament.TournamentPlays> open = new List<ManagerTournament.TournamentPlays>();
+            foreach (ManagerTournament.TournamentPlays play in tournament.m_Plays)
+                if (play.m_PlayerTeam && play.m_Winner == PlayerTeam.TEAM_NONE)
+                    open.Add(play);
             open[0].m_Winner = (open[0].m_SquadIdA == squadIdTeamA) == won ? PlayerTeam.TEAM_A : PlayerTeam.TEAM_B;
             settings.wonLastTournamentMatch = won;
             settings.currentPage = won ? Menu.MenuPageId.TOURNAMENT_WIN : Menu.MenuPageId.TOURNAMENT_LOSE;

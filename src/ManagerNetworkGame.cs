@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -41,10 +40,12 @@ public class ManagerNetworkGame : ManagerGame
         teamA = teams[0];
         teamB = teams[1];
         managerAI = teams[2];
-        managerAI.players = FindObjectsOfType<NetworkPlayer>().OrderBy(p => p.teamId).ThenBy(p => p.teamMember).ToArray<PlayerAI>();
+        managerAI.players = new PlayerAI[4];
+        foreach (NetworkPlayer player in FindObjectsOfType<NetworkPlayer>())
+            managerAI.players[(int)player.teamId * 2 + player.teamMember] = player;
         foreach (TeamAI team in new[] { teamA, teamB })
         {
-            team.players = managerAI.players.Where(p => p.teamId == team.teamId).ToArray();
+            team.players = new PlayerAI[] { managerAI.players[(int)team.teamId * 2], managerAI.players[(int)team.teamId * 2 + 1] };
             team.useGestures = team.players[0].isLocalPlayer;
             foreach (PlayerAI player in team.players)
             {
@@ -129,7 +130,10 @@ public class ManagerNetworkGame : ManagerGame
 
     public PlayerAI GetPlayerByNetId(uint _netId)
     {
-        return managerAI.players.FirstOrDefault(p => p.netId.Value == _netId);
+        foreach (PlayerAI player in managerAI.players)
+            if (player.netId.Value == _netId)
+                return player;
+        return null;
     }
 
     /// <summary>

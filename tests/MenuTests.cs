@@ -14,15 +14,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void StartUpShowsTheMainMenuPageOnly()
-	{
-		string page = Shown(Start.Run("wait 3; show"))[0];
-		Assert.Contains("scene: Menu (1)", page);
-		Assert.Contains("[btnSinglePlayer]", page);
-		Assert.DoesNotContain("[btnQuickGame]", page);
-	}
-
-	[Fact]
 	public void QuickGameWalkReachesTheLoadingPage()
 	{
 		string output = Start.Run(ToTeams + "click Italy; wait 1; click Brazil; wait 1; click Men; wait 1; click btnLevel0; wait 2; show");
@@ -46,6 +37,7 @@ public class MenuTests
 	public void EscapeOnTheGameModePageQuits()
 	{
 		string output = Start.Run("wait 3; click btnSinglePlayer; wait 1; key Escape; show");
+		Assert.Contains("> key Escape\nExit\n", output);
 		Assert.Empty(Shown(output));
 	}
 

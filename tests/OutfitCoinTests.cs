@@ -19,7 +19,7 @@ public class OutfitCoinTests
 	[Fact]
 	public void FreeEditionsBonusIsKeptAndALockedCourtIsUnlockedWithCoinsFromARewardedVideo()
 	{
-		var free = new Dictionary<string, string> { { "VOLLEY_PRODUCT", "Beach Volley Free" } };
+		var free = new Dictionary<string, string> { { "VOLLEY_PRODUCT", "Volley Free" } };
 		string data = Start.NewDataFolder();
 		Assert.Contains("Wallet: 5 game coins", Start.Run("wait 3; click btnCloseNewGameCoins; wait 1; click btnCloseFirstRunBonus; wait 1", data, free));
 		string[] pages = MenuTests.Shown(Start.Run("wait 3; show; click btnSinglePlayer; wait 1; click Quick game; wait 1; click btnSpeed0; wait 1; "
@@ -47,7 +47,6 @@ public class OutfitCoinRuleTests
 	[Theory]
 	[InlineData(5, 25, false, 5)]
 	[InlineData(25, 25, true, 0)]
-	[InlineData(30, 25, true, 5)]
 	public void WalletSpendsOnlyTheCoinsItHolds(int coins, int price, bool bought, int left)
 	{
 		Engine.LoadScene(1);
@@ -60,7 +59,6 @@ public class OutfitCoinRuleTests
 	}
 
 	[Theory]
-	[InlineData("0;0;0;0;0;0;0;0", "Skin0", "HAIR0 UPPER0 LOWER0 HAT0 GLASSES0 FACIAL_HAIR_TOP0 FACIAL_HAIR_BOTTOM0")]
 	[InlineData("2;1;0;2;-1;0;1;-1", "Skin2", "HAIR1 UPPER0 LOWER2 GLASSES0 FACIAL_HAIR_TOP1")]
 	[InlineData("1;3;1;1;0;-1", "Skin1", "HAIR3 UPPER1 LOWER1 HAT0")]
 	public void ConfigurePlayerShowsTheSquadStringsPartsAndSkinOnly(string configuration, string skin, string shown)

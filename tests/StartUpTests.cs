@@ -3,10 +3,12 @@ using Xunit;
 public class StartUpTests
 {
 	[Fact]
-	public void SplashGoesOnToTheMenuAfterItsDelay()
+	public void SplashGoesOnToTheMainMenuPageOnlyAfterItsDelay()
 	{
-		string output = Start.Run("show; wait 3; show");
-		int menu = output.IndexOf("scene: Menu (1)");
-		Assert.True(output.IndexOf("scene: Splash (0)") >= 0 && menu > output.IndexOf("scene: Splash (0)"), output);
+		string[] pages = MenuTests.Shown(Start.Run("show; wait 3; show"));
+		Assert.Contains("scene: Splash (0)", pages[0]);
+		Assert.Contains("scene: Menu (1)", pages[1]);
+		Assert.Contains("[btnSinglePlayer]", pages[1]);
+		Assert.DoesNotContain("[btnQuickGame]", pages[1]);
 	}
 }

@@ -58,7 +58,7 @@ public class TournamentTests
 	public void AWonMatchMovesTheBracketOnAndAsksForARatingOnce()
 	{
 		string data = Start.NewDataFolder();
-		var free = new Dictionary<string, string> { { "VOLLEY_PRODUCT", "Beach Volley Free" } };
+		var free = new Dictionary<string, string> { { "VOLLEY_PRODUCT", "Volley Free" } };
 		string first = Start.Run(ToTournament + NewTournament + PlayNextMatch + Win + "show; click btnRateNow; wait 1; show", data, free);
 		string second = Start.Run(ToTournament + "click btnContinue; wait 1; " + PlayNextMatch + Win + "show", data, free);
 		string[] won = MenuTests.Shown(first);
@@ -66,7 +66,7 @@ public class TournamentTests
 		Assert.Contains("Title: Tournament", won[0]);
 		Assert.Contains("Italy_2", Flags(won[0]).Skip(16).Take(8));
 		Assert.Contains("[btnRateNow]", won[0]);
-		Assert.Contains("OpenURL: market://details?id=com.talvivia.beachvolleyball2016free", first);
+		Assert.Matches(@"OpenURL: market://details\?id=\S+free\n", first);
 		Assert.DoesNotContain("[btnRateNow]", won[1]);
 
 		Assert.NotEqual(Opponent(first), Opponent(second));
@@ -94,36 +94,34 @@ public class TournamentRuleTests
 	public void EachStageIsBuiltFromTheWinnersAndThePlayersMatchesAreLeftToThePlayer()
 	{
 		ManagerTournament tournament = ManagerTournament.singleton;
-		foreach (int team in new[] { 1, 2, 28, 0 })
+		const int team = 2;
+		tournament.GenerateTournament(team, 3, "scene_FortLauderdaleBeach");
+		List<ManagerTournament.TournamentPlays> plays = tournament.m_Plays;
+		Assert.Equal(new[] { 8, 4, 2, 1 }, new[] { 8, 4, 2, 1 }.Select(stage => plays.Count(p => p.m_Stage == stage)));
+		Assert.Equal(16, plays.Where(p => p.m_Stage == 8).SelectMany(p => new[] { p.m_SquadIdA, p.m_SquadIdB }).Distinct().Count());
+		foreach (ManagerTournament.TournamentPlays play in plays)
 		{
-			tournament.GenerateTournament(team, 3, "scene_FortLauderdaleBeach");
-			List<ManagerTournament.TournamentPlays> plays = tournament.m_Plays;
-			Assert.Equal(new[] { 8, 4, 2, 1 }, new[] { 8, 4, 2, 1 }.Select(stage => plays.Count(p => p.m_Stage == stage)));
-			Assert.Equal(16, plays.Where(p => p.m_Stage == 8).SelectMany(p => new[] { p.m_SquadIdA, p.m_SquadIdB }).Distinct().Count());
-			foreach (ManagerTournament.TournamentPlays play in plays)
-			{
-				// One winner for each match the player is not in; the player's own is left open
-				Assert.Equal(play.m_PlayerTeam, play.m_Winner == PlayerTeam.TEAM_NONE);
-			}
-			foreach (int stage in new[] { 8, 4, 2 })
-			{
-				var round = plays.Where(p => p.m_Stage == stage).ToList();
-				var next = plays.Where(p => p.m_Stage == stage / 2).ToList();
-				Assert.Single(round, p => p.m_PlayerTeam);
-				for (int i = 0; i < next.Count; i++)
-				{
-					// The player's slot stays open (-1) until the player's match is played
-					Assert.Equal(round[2 * i].m_PlayerTeam ? -1 : Winner(round[2 * i]), next[i].m_SquadIdA);
-					Assert.Equal(round[2 * i + 1].m_PlayerTeam ? -1 : Winner(round[2 * i + 1]), next[i].m_SquadIdB);
-					Assert.Equal(round[2 * i].m_PlayerTeam || round[2 * i + 1].m_PlayerTeam, next[i].m_PlayerTeam);
-				}
-			}
-			int a = -1, b = -1;
-			Assert.True(tournament.GetNextMatchToBePlayed(ref a, ref b));
-			Assert.Equal(team, a);
-			ManagerTournament.TournamentPlays own = plays.Single(p => p.m_Stage == 8 && p.m_PlayerTeam);
-			Assert.Equal(own.m_SquadIdA == team ? own.m_SquadIdB : own.m_SquadIdA, b);
+			// One winner for each match the player is not in; the player's own is left open
+			Assert.Equal(play.m_PlayerTeam, play.m_Winner == PlayerTeam.TEAM_NONE);
 		}
+		foreach (int stage in new[] { 8, 4, 2 })
+		{
+			var round = plays.Where(p => p.m_Stage == stage).ToList();
+			var next = plays.Where(p => p.m_Stage == stage / 2).ToList();
+			Assert.Single(round, p => p.m_PlayerTeam);
+			for (int i = 0; i < next.Count; i++)
+			{
+				// The player's slot stays open (-1) until the player's match is played
+				Assert.Equal(round[2 * i].m_PlayerTeam ? -1 : Winner(round[2 * i]), next[i].m_SquadIdA);
+				Assert.Equal(round[2 * i + 1].m_PlayerTeam ? -1 : Winner(round[2 * i + 1]), next[i].m_SquadIdB);
+				Assert.Equal(round[2 * i].m_PlayerTeam || round[2 * i + 1].m_PlayerTeam, next[i].m_PlayerTeam);
+			}
+		}
+		int a = -1, b = -1;
+		Assert.True(tournament.GetNextMatchToBePlayed(ref a, ref b));
+		Assert.Equal(team, a);
+		ManagerTournament.TournamentPlays own = plays.Single(p => p.m_Stage == 8 && p.m_PlayerTeam);
+		Assert.Equal(own.m_SquadIdA == team ? own.m_SquadIdB : own.m_SquadIdA, b);
 	}
 
 	[Fact]

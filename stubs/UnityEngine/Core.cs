@@ -11,7 +11,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild = true;
 		public static Action<string, LogType> logged;
 
 		static void Write(object message, LogType type)
@@ -95,10 +94,8 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void SetString(string key, string value) { Values[key] = value; }
 		public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-		public static void SetFloat(string key, float value) { Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
@@ -183,8 +180,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		/// <summary>The default axes: the arrow keys, or A/D and W/S.</summary>
 		public static float GetAxis(string name)
@@ -215,10 +210,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static bool runInBackground;
-		public static int targetFrameRate = -1;
 		public static string version = "1.0";
 		public static bool isPlaying = true;
-		public static bool isEditor;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static bool quitRequested;
 
@@ -231,7 +224,6 @@ namespace UnityEngine
 				return Enum.TryParse(Settings.Get("VOLLEY_LANGUAGE", "English"), true, out lang) ? lang : SystemLanguage.Unknown;
 			}
 		}
-		public static string persistentDataPath { get { return Settings.DataFolder; } }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void Quit() { quitRequested = true; }
 		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
@@ -261,7 +253,6 @@ namespace UnityEngine
 		public static int width = 1280;
 		public static int height = 720;
 		public static int sleepTimeout;
-		public static float dpi = 96;
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspectorAttribute : Attribute { }
@@ -291,8 +282,6 @@ namespace UnityEngine.SceneManagement
 		public Scene(int index, string name) { this.index = index; sceneName = name; }
 		public int buildIndex { get { return index; } }
 		public string name { get { return sceneName; } }
-		public bool isLoaded { get { return sceneName != null; } }
-		public bool IsValid() { return sceneName != null; }
 	}
 
 	public static class SceneManager
@@ -300,7 +289,6 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static event Action<Scene, Scene> activeSceneChanged;
 
-		public static int sceneCountInBuildSettings { get { return Engine.buildScenes.Count; } }
 		public static Scene GetActiveScene() { return Engine.activeScene; }
 		public static void LoadScene(int sceneBuildIndex) { Engine.RequestScene(sceneBuildIndex); }
 		public static void LoadScene(string sceneName) { int index = BuildIndex(sceneName); if (index >= 0) Engine.RequestScene(index); }

@@ -59,7 +59,7 @@ namespace UnityEngine
 
 		internal enum WaitKind { Frame, Seconds, Fixed, EndOfFrame, Other }
 		internal class Wait { public WaitKind kind; public float until; public AsyncOperation op; public IEnumerator custom; }
-		class InvokeEntry { public MonoBehaviour target; public string method; public float at; public float repeat; }
+		class InvokeEntry { public MonoBehaviour target; public string method; public float at; }
 
 		static int loading;
 		static List<Component> pending = new List<Component>();
@@ -183,7 +183,7 @@ namespace UnityEngine
 					else
 					{
 						Deactivate(c);
-						if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c, null);
+						if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c);
 					}
 				}
 		}
@@ -245,19 +245,15 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, object which)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in coroutines)
-			{
-				if (co.owner != owner) continue;
-				if (which == null || co.routine == which || (which is string && co.routine.GetType().Name.Contains("<" + which + ">")))
-					co.done = true;
-			}
+				if (co.owner == owner) co.done = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour target, string method, float time)
 		{
-			invokes.Add(new InvokeEntry { target = target, method = method, at = Time.time + time, repeat = repeat });
+			invokes.Add(new InvokeEntry { target = target, method = method, at = Time.time + time });
 		}
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
@@ -274,7 +270,7 @@ namespace UnityEngine
 			{
 				if (i.target.destroyed) { invokes.Remove(i); continue; }
 				if (Time.time < i.at) continue;
-				if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+				invokes.Remove(i);
 				Call(i.target, i.method);
 			}
 		}
@@ -314,7 +310,7 @@ namespace UnityEngine
 			c.destroyed = true;
 			if (c is MonoBehaviour)
 			{
-				StopCoroutines((MonoBehaviour)c, null);
+				StopCoroutines((MonoBehaviour)c);
 				CancelInvoke((MonoBehaviour)c, null);
 			}
 		}

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public class RectOffset
 	{
@@ -110,7 +109,6 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { AddLabel(text); }
 		public static void Label(Rect position, string text, GUIStyle style) { AddLabel(text); }
-		public static void Box(Rect position, string text) { AddLabel(text); }
 
 		public static bool Button(Rect position, string text) { return Pressed(text); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text); }

@@ -484,7 +484,6 @@ namespace UnityEngine.Networking
 	public static class NetworkCRC
 	{
 		internal static Dictionary<string, int> scripts = new Dictionary<string, int>();
-		public static bool scriptCRCCheck = true;
 
 		public static void RegisterBehaviour(string name, int channel) { scripts[name] = channel; }
 	}

@@ -111,10 +111,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		float playEnd = -1f;
 		float oneShotEnd = -1f;
@@ -151,12 +149,6 @@ namespace UnityEngine
 			pausedLeft = loop ? 0f : System.Math.Max(0f, playEnd - Time.time);
 			playEnd = -1f;
 		}
-		public void UnPause()
-		{
-			if (pausedLeft < 0f) return;
-			playEnd = Time.time + pausedLeft;
-			pausedLeft = -1f;
-		}
 
 		void OnEnable() { if (playOnAwake && clip != null) Play(); }
 		void OnDisable() { Stop(); }
@@ -186,7 +178,6 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		List<AnimationState> states = new List<AnimationState>();
 
@@ -281,8 +272,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public bool isKinematic;
-		public bool useGravity = true;
 		public bool freezeRotation;
 	}
 
@@ -315,7 +304,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public ContactPoint[] contacts = new ContactPoint[0];
-		public Vector3 relativeVelocity;
 
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }

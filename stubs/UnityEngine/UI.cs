@@ -11,20 +11,12 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	[Serializable]
-	public abstract class UnityEventBase
-	{
-		public abstract void RemoveAllListeners();
-	}
-
-	[Serializable]
-	public class UnityEvent : UnityEventBase
+	public class UnityEvent
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
 
 		public UnityEvent() { }
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public override void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke()
 		{
 			foreach (UnityAction call in calls.ToArray()) call();
@@ -32,14 +24,12 @@ namespace UnityEngine.Events
 	}
 
 	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase
+	public class UnityEvent<T0>
 	{
 		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
 		public UnityEvent() { }
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-		public override void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> call in calls.ToArray()) call(arg0);
@@ -69,9 +59,6 @@ namespace UnityEngine.EventSystems
 
 		public Vector2 position;
 		public InputButton button;
-		public int clickCount;
-		public GameObject pointerEnter;
-		public GameObject pointerPress;
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
@@ -99,7 +86,6 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public GameObject currentSelectedGameObject { get { return selected; } }
 
 		public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
@@ -311,13 +297,6 @@ namespace UnityEngine.UI
 
 		public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
 		public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
-		public void SetAllTogglesOff()
-		{
-			bool old = allowSwitchOff;
-			allowSwitchOff = true;
-			foreach (Toggle t in toggles.ToArray()) t.isOn = false;
-			allowSwitchOff = old;
-		}
 	}
 
 	public class InputField : Selectable
