@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	/// <summary>The first scene: the console that logs scene loads, the define-symbol check and the expansion-file download screen, which goes on to Menu.</summary>
+	/// <summary>The first scene: the console that logs scene loads, kept in every scene and so holding the game-network icon, which starts once a run and is there at quit; the define-symbol check and the expansion-file download screen, which goes on to Menu.</summary>
 	static void SplashPieces()
 	{
 		OnScreenConsole console = new GameObject("OnScreenConsole").AddComponent<OnScreenConsole>();
@@ -16,15 +16,15 @@ public static partial class Scenes
 		Blank("ConsoleText", canvas).AddComponent<Text>();
 		Blank("LineCountSelector", canvas).AddComponent<InputField>();
 		Blank("ConsoleToggle", canvas).AddComponent<Toggle>().onValueChanged.AddListener(on => console.ToggleConsole());
+		Blank("Playphone", console.transform).AddComponent<Playphone>();
 		new GameObject("CustomSymbolsTest", typeof(CustomSymbolsTest));
 		Fill(new GameObject("DownloadObbExample").AddComponent<DownloadObbExample>());
 	}
 
-	/// <summary>The menu's textured pointer, the game-network icon and the app-info sample screen.</summary>
+	/// <summary>The menu's textured pointer and the app-info sample screen.</summary>
 	static void MenuPieces()
 	{
 		Fill(new GameObject("MenuPointer").AddComponent<MenuPointer>());
-		new GameObject("Playphone", typeof(Playphone));
 		new GameObject("ExamplesMenu", typeof(ExamplesMenu), typeof(AppInfoExample));
 	}
 

@@ -14,7 +14,6 @@ public static class Program
 	{
 		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 		Scenes.Register();
-		Engine.beforeGUI = GUI.BeginFrame;
 		Engine.LoadScene(0);
 		string line;
 		while (!Application.quitRequested && (line = input.ReadLine()) != null)

@@ -79,7 +79,8 @@ public static partial class Scenes
 
 	static void Splash()
 	{
-		new GameObject("Splash").AddComponent<global::Splash>();
+		// On Android the download screen takes the splash's place: the menu comes only through it.
+		if (!GooglePlayDownloader.RunningOnAndroid()) new GameObject("Splash").AddComponent<global::Splash>();
 		SplashPieces();
 	}
 }

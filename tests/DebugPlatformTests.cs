@@ -9,7 +9,7 @@ public class DebugPlatformTests
 	[Theory]
 	[InlineData("wait 3; click ConsoleToggle; send OnScreenConsole LineCountDecrease; send OnScreenConsole LineCountDecrease; send OnScreenConsole LineCountDecrease; show",
 		new[] { "MYTEST3 is false", "ConsoleText: 2) Level loaded: Menu / 1) Level loaded: Splash / \n" })]
-	[InlineData(MatchTests.ToMatch + "gui; wait 0.02; show",
+	[InlineData(MatchTests.ToMatch + "gui; show",
 		new[] { "gui: DEBUG LOG 50.00 FPS\n  gui: cam status none\n  gui: pause status READY", "gui: []\n  gui: [Scene]" })]
 	[InlineData("wait 3; click btnCustomize; wait 0.1; gui BRA; gui Female 2; key M; wait 0.1; show",
 		new[] { "Female_Low_B-0;0;0;0;0;0 Textures/SquadMob/Female/Squad03_F_B", "gui: Anim : Serve 1.2\n  gui: Anim Time : 0" })]
@@ -20,12 +20,12 @@ public class DebugPlatformTests
 		Assert.DoesNotContain("ERROR", output);
 	}
 
-	/// <summary>Job 17: the not-on-Android branch, the game-network icon and the app-info status; then, on Android with an empty expansion folder, the download and the menu before the splash's own delay.</summary>
+	/// <summary>Job 17: the not-on-Android branch, the game-network icon, its tracking ended at quit after a match, and the app-info status; then, on Android with an empty expansion folder, the splash held until the download, then the menu.</summary>
 	[Theory]
-	[InlineData(false, "wait 0.1; show; wait 3; gui Rate Game; wait 0.02; show",
-		new[] { "gui: Use GooglePlayDownloader only on Android device!", "PlayPhone: icon shown", "gui: Rate Game is not implemented" })]
-	[InlineData(true, "wait 0.1; show; gui Start Download!; wait 1.7; show",
-		new[] { "gui: [Start Download!]", "MYLOG downloading file://", "/main.1.volley.obb\n", "scene: Menu (1)" })]
+	[InlineData(false, "wait 0.1; show; " + MatchTests.ToMatch + "send ManagerGUI ExitGame; wait 1; gui Rate Game; show",
+		new[] { "gui: Use GooglePlayDownloader only on Android device!", "PlayPhone: icon shown", "gui: Rate Game is not implemented", "tracking 0" })]
+	[InlineData(true, "wait 2.5; show; gui Start Download!; wait 1.7; show",
+		new[] { "scene: Splash (0)", "gui: [Start Download!]", "MYLOG downloading file://", "/main.1.volley.obb\n", "scene: Menu (1)" })]
 	public void PlatformPiecesWorkFromTheStart(bool android, string commands, string[] expected)
 	{
 		var settings = new Dictionary<string, string>();

@@ -52,7 +52,6 @@ namespace UnityEngine
 		public static List<GameObject> objects = new List<GameObject>();
 		public static bool buildingAsset;
 		public static List<KeyValuePair<string, Action>> buildScenes = new List<KeyValuePair<string, Action>>();
-		public static Action beforeGUI;
 		// The network's once-a-frame poll, while a host or client runs.
 		internal static Action poll;
 		public static Scene activeScene;
@@ -491,7 +490,9 @@ namespace UnityEngine
 				if (animator.enabled)
 					foreach (MonoBehaviour mb in animator.GetComponents<MonoBehaviour>()) if (mb.started && mb.enabled) Call(mb, "OnAnimatorIK", 0);
 			Broadcast("LateUpdate");
-			if (beforeGUI != null) beforeGUI();
+			// A press is an input event: OnGUI answers it in a pass of its own, then the frame's repaint draws the result.
+			if (GUI.pressLabel != null) Broadcast("OnGUI");
+			GUI.BeginRepaint();
 			Broadcast("OnGUI");
 			ResumeCoroutines(WaitKind.EndOfFrame);
 			RunDestroyQueue();

@@ -82,7 +82,6 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static List<string> lastLabels = new List<string>();
 		public static List<string> shownLabels = new List<string>();
 		public static string pressLabel;
 
@@ -91,18 +90,19 @@ namespace UnityEngine
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static GUISkin skin = new GUISkin();
 
-		public static void BeginFrame()
+		/// <summary>Before a frame's repaint: its labels start anew, and a press that no button answered is gone.</summary>
+		internal static void BeginRepaint()
 		{
-			shownLabels = lastLabels;
-			lastLabels = new List<string>();
+			shownLabels = new List<string>();
+			pressLabel = null;
 		}
 
-		internal static void AddLabel(string text) { lastLabels.Add(text ?? ""); }
+		internal static void AddLabel(string text) { shownLabels.Add(text ?? ""); }
 
 		internal static bool Pressed(string text)
 		{
 			text = text ?? "";
-			lastLabels.Add("[" + text + "]");
+			shownLabels.Add("[" + text + "]");
 			if (pressLabel == null || pressLabel != text) return false;
 			pressLabel = null;
 			return true;
