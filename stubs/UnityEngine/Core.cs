@@ -21,17 +21,10 @@ namespace UnityEngine
 			if (logged != null) logged(text, type);
 		}
 		public static void Log(object message) { Write(message, LogType.Log); }
-		public static void Log(object message, Object context) { Write(message, LogType.Log); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning); }
-		public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
 		public static void LogError(object message) { Write(message, LogType.Error); }
-		public static void LogError(object message, Object context) { Write(message, LogType.Error); }
-		public static void LogException(Exception exception) { Engine.LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
 
@@ -100,12 +93,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v; int i; return Values.TryGetValue(key, out v) && int.TryParse(v, out i) ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			string v; float f;
-			return Values.TryGetValue(key, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) ? f : defaultValue;
-		}
 		public static void Save()
 		{
 			if (values == null) return;
@@ -116,10 +103,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		string content;
-		public TextAsset() { content = ""; }
 		public TextAsset(string text) { content = text; }
 		public string text { get { return content; } }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(content); } }
 	}
 
 	public static class Resources
@@ -162,22 +147,17 @@ namespace UnityEngine
 	{
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
-		static HashSet<KeyCode> up = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
 
 		/// <summary>The start calls this before a frame: keys pressed for this frame.</summary>
 		public static void BeginFrame(IEnumerable<KeyCode> pressed, IEnumerable<KeyCode> hold)
 		{
-			up = new HashSet<KeyCode>(held.Where(k => !hold.Contains(k) && !pressed.Contains(k)));
 			down = new HashSet<KeyCode>(pressed.Where(k => !held.Contains(k)));
 			held = new HashSet<KeyCode>(pressed.Concat(hold));
 		}
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
@@ -205,14 +185,10 @@ namespace UnityEngine
 		Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
 	public static class Application
 	{
 		public static bool runInBackground;
 		public static string version = "1.0";
-		public static bool isPlaying = true;
-		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static bool quitRequested;
 
 		public static string productName { get { return Settings.Get("VOLLEY_PRODUCT", "Volley"); } }
@@ -226,9 +202,7 @@ namespace UnityEngine
 		}
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void Quit() { quitRequested = true; }
-		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-		public static AsyncOperation LoadLevelAsync(int index) { return SceneManagement.SceneManager.LoadSceneAsync(index); }
 		public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
 	}
 
@@ -246,7 +220,7 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return false; } }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public static class Screen
 	{
@@ -259,11 +233,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeFieldAttribute : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public int order; public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public int order; public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenuAttribute : Attribute { public AddComponentMenuAttribute(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditModeAttribute : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponentAttribute : Attribute { }
 }
 
 namespace UnityEngine.Assertions.Must
@@ -292,7 +263,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetActiveScene() { return Engine.activeScene; }
 		public static void LoadScene(int sceneBuildIndex) { Engine.RequestScene(sceneBuildIndex); }
 		public static void LoadScene(string sceneName) { int index = BuildIndex(sceneName); if (index >= 0) Engine.RequestScene(index); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Engine.RequestSceneAsync(sceneBuildIndex); }
 		/// <summary>A scene not in the build list logs an error; its operation never ends and the scene in play stays.</summary>
 		public static AsyncOperation LoadSceneAsync(string sceneName) { int index = BuildIndex(sceneName); return index >= 0 ? Engine.RequestSceneAsync(index) : new AsyncOperation(); }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: messages, coroutines, Invoke, Destroy, Instantiate and scene loads on a simulated clock.
+// Stand-in for the Unity player loop: messages, coroutines, Destroy, Instantiate and scene loads on a simulated clock.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static float deltaTime;
-		public static float unscaledDeltaTime;
 		public static float time;
 		public static float unscaledTime;
 		public static float realtimeSinceStartup;
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public bool isDone;
 		public float progress;
 		public bool allowSceneActivation = true;
-		public int priority;
 		internal int sceneIndex;
 	}
 
@@ -59,12 +57,10 @@ namespace UnityEngine
 
 		internal enum WaitKind { Frame, Seconds, Fixed, EndOfFrame, Other }
 		internal class Wait { public WaitKind kind; public float until; public AsyncOperation op; public IEnumerator custom; }
-		class InvokeEntry { public MonoBehaviour target; public string method; public float at; }
 
 		static int loading;
 		static List<Component> pending = new List<Component>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
-		static List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		static int pendingScene = -1;
 		static List<AsyncOperation> asyncLoads = new List<AsyncOperation>();
@@ -198,7 +194,7 @@ namespace UnityEngine
 			else Deactivate(b);
 		}
 
-		// ---- coroutines and Invoke ----
+		// ---- coroutines ----
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -251,30 +247,6 @@ namespace UnityEngine
 				if (co.owner == owner) co.done = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float time)
-		{
-			invokes.Add(new InvokeEntry { target = target, method = method, at = Time.time + time });
-		}
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Any(i => i.target == (object)target && i.method == method);
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry i in invokes.ToArray())
-			{
-				if (i.target.destroyed) { invokes.Remove(i); continue; }
-				if (Time.time < i.at) continue;
-				invokes.Remove(i);
-				Call(i.target, i.method);
-			}
-		}
-
 		// ---- destroy ----
 
 		internal static void QueueDestroy(Object obj, float at) { destroyQueue.Add(new KeyValuePair<Object, float>(obj, at)); }
@@ -308,11 +280,7 @@ namespace UnityEngine
 			Deactivate(c);
 			if (c.awoken && c is MonoBehaviour) Call(c, "OnDestroy");
 			c.destroyed = true;
-			if (c is MonoBehaviour)
-			{
-				StopCoroutines((MonoBehaviour)c);
-				CancelInvoke((MonoBehaviour)c, null);
-			}
+			if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c);
 		}
 
 		static void RunDestroyQueue()
@@ -327,7 +295,7 @@ namespace UnityEngine
 
 		// ---- Instantiate ----
 
-		internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
 			if (srcRoot == null) return original.ShallowCopy();
@@ -339,7 +307,6 @@ namespace UnityEngine
 			copy.name = srcRoot.name + "(Clone)";
 			Transform t = copy.transform;
 			t.parentTransform = null;
-			if (parent != null) t.SetParent(parent, false);
 			if (position.HasValue) t.position = position.Value;
 			if (rotation.HasValue) t.rotation = rotation.Value;
 			foreach (GameObject go in copy.Tree(true).ToArray())
@@ -461,7 +428,6 @@ namespace UnityEngine
 		public static void Step()
 		{
 			Time.deltaTime = FrameTime * Time.timeScale;
-			Time.unscaledDeltaTime = FrameTime;
 			Time.time += Time.deltaTime;
 			Time.unscaledTime += FrameTime;
 			Time.timeSinceLevelLoad += Time.deltaTime;
@@ -480,7 +446,6 @@ namespace UnityEngine
 			}
 			Broadcast("Update");
 			ResumeCoroutines(WaitKind.Frame);
-			RunInvokes();
 			foreach (Animation animation in Object.FindObjectsOfType<Animation>()) animation.Advance(Time.deltaTime);
 			// The Animator's IK pass, on the scripts beside it
 			foreach (Animator animator in Object.FindObjectsOfType<Animator>())

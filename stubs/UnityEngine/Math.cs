@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Sin(float f) { return MathF.Sin(f); }
 		public static float Cos(float f) { return MathF.Cos(f); }
 		public static float Acos(float f) { return MathF.Acos(f); }
@@ -76,13 +75,9 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 
 		public override string ToString()
 		{
@@ -153,7 +148,6 @@ namespace UnityEngine
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
@@ -202,10 +196,6 @@ namespace UnityEngine
 					ez = 0.0;
 				}
 				return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
-			}
-			set
-			{
-				this = Euler(value);
 			}
 		}
 
@@ -387,9 +377,6 @@ namespace UnityEngine
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - 1e-6f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
@@ -398,36 +385,10 @@ namespace UnityEngine
 
 	public struct Matrix4x4
 	{
-		public float m00, m10, m20, m30;
-		public float m01, m11, m21, m31;
-		public float m02, m12, m22, m32;
+		public float m00, m10, m20;
+		public float m01, m11, m21;
+		public float m02, m12, m22;
 		public float m03, m13, m23, m33;
-
-		public float this[int row, int column]
-		{
-			get
-			{
-				switch (row + column * 4)
-				{
-					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
-			set
-			{
-				switch (row + column * 4)
-				{
-					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
-		}
 
 		public static Matrix4x4 identity
 		{
@@ -456,61 +417,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public Matrix4x4 inverse
-		{
-			get
-			{
-				double[,] a = new double[4, 8];
-				for (int r = 0; r < 4; r++)
-				{
-					for (int c = 0; c < 4; c++)
-						a[r, c] = this[r, c];
-					a[r, r + 4] = 1.0;
-				}
-				for (int col = 0; col < 4; col++)
-				{
-					int pivot = col;
-					for (int r = col + 1; r < 4; r++)
-						if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col]))
-							pivot = r;
-					if (Math.Abs(a[pivot, col]) < 1e-12)
-						return new Matrix4x4();
-					for (int c = 0; c < 8; c++)
-					{
-						double t = a[col, c];
-						a[col, c] = a[pivot, c];
-						a[pivot, c] = t;
-					}
-					double p = a[col, col];
-					for (int c = 0; c < 8; c++)
-						a[col, c] /= p;
-					for (int r = 0; r < 4; r++)
-					{
-						if (r == col)
-							continue;
-						double f = a[r, col];
-						if (f == 0.0)
-							continue;
-						for (int c = 0; c < 8; c++)
-							a[r, c] -= f * a[col, c];
-					}
-				}
-				Matrix4x4 res = new Matrix4x4();
-				for (int r = 0; r < 4; r++)
-					for (int c = 0; c < 4; c++)
-						res[r, c] = (float)a[r, c + 4];
-				return res;
-			}
-		}
-
-		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-		{
-			Matrix4x4 res = new Matrix4x4();
-			for (int r = 0; r < 4; r++)
-				for (int c = 0; c < 4; c++)
-					res[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
-			return res;
-		}
 	}
 
 	public struct Color
@@ -655,7 +561,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng;
-		static int currentSeed;
 
 		static Random()
 		{
@@ -666,14 +571,7 @@ namespace UnityEngine
 
 		public static void InitState(int seed)
 		{
-			currentSeed = seed;
 			rng = new System.Random(seed);
-		}
-
-		public static int seed
-		{
-			get { return currentSeed; }
-			set { InitState(value); }
 		}
 
 		public static float value
@@ -693,19 +591,6 @@ namespace UnityEngine
 			if (min < max)
 				return (int)rng.NextInt64(min, max);
 			return (int)rng.NextInt64((long)max + 1, (long)min + 1);
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f)
-						return v;
-				}
-			}
 		}
 
 	}

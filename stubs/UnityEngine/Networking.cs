@@ -48,8 +48,6 @@ namespace UnityEngine.Networking.Types
 {
 	public enum NetworkID : ulong { Invalid = ulong.MaxValue }
 	public enum NodeID : ushort { Invalid = 0 }
-	public enum SourceID : ulong { Invalid = ulong.MaxValue }
-	public enum AppID : ulong { Invalid = ulong.MaxValue }
 }
 
 namespace UnityEngine.Networking.Match
@@ -164,8 +162,6 @@ namespace UnityEngine.Networking
 		public override bool Equals(object obj) { return obj is NetworkInstanceId && ((NetworkInstanceId)obj).value == value; }
 		public override int GetHashCode() { return (int)value; }
 		public override string ToString() { return value.ToString(); }
-		public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) { return a.value == b.value; }
-		public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) { return a.value != b.value; }
 	}
 
 	// Little-endian bytes; strings as a ushort byte count and UTF-8; a message starts with a ushort body length and a short msgType.
@@ -173,8 +169,6 @@ namespace UnityEngine.Networking
 	{
 		byte[] buffer = new byte[64];
 		int position;
-
-		public short Position { get { return (short)position; } }
 
 		public byte[] ToArray()
 		{
@@ -261,13 +255,6 @@ namespace UnityEngine.Networking
 
 		public void Write(NetworkInstanceId value) { WritePackedUInt32(value.Value); }
 
-		public void Write(GameObject value)
-		{
-			NetworkIdentity id = value == null ? null : value.GetComponent<NetworkIdentity>();
-			if (value != null && id == null) Debug.LogWarning("NetworkWriter " + value + " has no NetworkIdentity");
-			WritePackedUInt32(id == null ? 0 : id.netId.Value);
-		}
-
 		// UNET's varint: one byte up to 240, then 2, 3, 4 or 5 bytes.
 		public void WritePackedUInt32(uint value)
 		{
@@ -306,12 +293,7 @@ namespace UnityEngine.Networking
 		byte[] buffer;
 		int position;
 
-		public NetworkReader() : this(new byte[0]) { }
 		public NetworkReader(byte[] buffer) { this.buffer = buffer; }
-		public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
-
-		public uint Position { get { return (uint)position; } }
-		public int Length { get { return buffer.Length; } }
 
 		public byte ReadByte()
 		{
@@ -773,21 +755,18 @@ namespace UnityEngine.Networking
 		// The Resources path of the prefab it was made from, which both processes have registered.
 		internal string assetId;
 		internal bool serverFlag;
-		internal bool clientFlag;
 		internal bool localPlayerFlag;
 		internal bool authorityFlag;
 		internal NetworkConnection clientAuthorityOwner;
 
 		public NetworkInstanceId netId { get { return id; } }
 		public bool isServer { get { return serverFlag && NetworkServer.active; } }
-		public bool isClient { get { return clientFlag; } }
 		public bool isLocalPlayer { get { return localPlayerFlag; } }
 		public bool hasAuthority { get { return authorityFlag; } }
 		public NetworkConnection connectionToClient { get; internal set; }
 
 		internal void StartClient()
 		{
-			clientFlag = true;
 			foreach (NetworkBehaviour behaviour in GetComponents<NetworkBehaviour>())
 			{
 				behaviour.OnStartClient();
@@ -852,11 +831,9 @@ namespace UnityEngine.Networking
 		NetworkIdentity view { get { return GetComponent<NetworkIdentity>(); } }
 
 		public bool isServer { get { return view != null && view.isServer; } }
-		public bool isClient { get { return view != null && view.isClient; } }
 		public bool isLocalPlayer { get { return view != null && view.isLocalPlayer; } }
 		public bool hasAuthority { get { return view != null && view.hasAuthority; } }
 		public NetworkInstanceId netId { get { return view == null ? new NetworkInstanceId(0) : view.netId; } }
-		public NetworkConnection connectionToClient { get { return view == null ? null : view.connectionToClient; } }
 
 		protected static void RegisterCommandDelegate(Type invokeClass, int cmdHash, CmdDelegate func) { Register(invokeClass, cmdHash, func); }
 		protected static void RegisterRpcDelegate(Type invokeClass, int rpcHash, CmdDelegate func) { Register(invokeClass, rpcHash, func); }

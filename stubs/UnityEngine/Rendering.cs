@@ -1,5 +1,4 @@
 // Stand-in for Unity's art, camera, audio, animation and physics components: inert, state kept and nothing drawn or heard.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -95,12 +94,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		bool playing;
 		public bool enableEmission = true;
-
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
 	}
 
 	public class AudioClip : Object
@@ -111,12 +105,10 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
 		float playEnd = -1f;
 		float oneShotEnd = -1f;
-		float pausedLeft = -1f;
 
 		public bool isPlaying
 		{
@@ -129,7 +121,6 @@ namespace UnityEngine
 
 		public void Play()
 		{
-			pausedLeft = -1f;
 			playEnd = clip != null ? Time.time + clip.length : -1f;
 		}
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
@@ -141,13 +132,6 @@ namespace UnityEngine
 		{
 			playEnd = -1f;
 			oneShotEnd = -1f;
-			pausedLeft = -1f;
-		}
-		public void Pause()
-		{
-			if (playEnd < 0f) return;
-			pausedLeft = loop ? 0f : System.Math.Max(0f, playEnd - Time.time);
-			playEnd = -1f;
 		}
 
 		void OnEnable() { if (playOnAwake && clip != null) Play(); }
@@ -175,15 +159,13 @@ namespace UnityEngine
 		public float length { get { return clip != null ? clip.length : 0f; } }
 	}
 
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
 		public WrapMode wrapMode;
 		List<AnimationState> states = new List<AnimationState>();
 
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
-		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
-		public bool isPlaying { get { return states.Any(s => s.enabled); } }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -271,7 +253,6 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity;
 		public bool freezeRotation;
 	}
 
@@ -304,9 +285,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public ContactPoint[] contacts = new ContactPoint[0];
-
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }
 

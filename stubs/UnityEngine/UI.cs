@@ -78,16 +78,9 @@ namespace UnityEngine.EventSystems
 		public static EventSystem current
 		{
 			get { return systems.Count > 0 ? systems[0] : null; }
-			set
-			{
-				if (value == null) return;
-				systems.Remove(value);
-				systems.Insert(0, value);
-			}
 		}
 
 
-		public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
 		{
 			if (selected == this.selected) return;
@@ -110,14 +103,12 @@ namespace UnityEngine
 		public Vector2 sizeDelta = new Vector2(100f, 100f);
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
 		public Vector2 anchoredPosition
 		{
 			get { Vector3 p = gameObject.transform.localPosition; return new Vector2(p.x, p.y); }
 			set { Transform t = gameObject.transform; t.localPosition = new Vector3(value.x, value.y, t.localPosition.z); }
 		}
-		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 	}
 
 	[RequireComponent(typeof(RectTransform))]
@@ -242,7 +233,6 @@ namespace UnityEngine.UI
 
 		public ToggleGroup group
 		{
-			get { return m_Group; }
 			set { SetToggleGroup(value, true); }
 		}
 
