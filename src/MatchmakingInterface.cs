@@ -92,6 +92,9 @@ public class MatchmakingInterface : MonoBehaviour {
     public void InitMatchMaker()
     {
         GameObject networkObj = GameObject.Find("NetworkManager");
+        // The manager is kept across scenes, so Awake's CleanupInit ran only before the first
+        // match; each match is reset here, so it gets its own teardown.
+        networkObj.GetComponent<VolleyNetworkManager>().CleanupInit();
         if (networkObj.GetComponent<VolleyNetworkManager>().matchMaker == null)
         {
             networkObj.GetComponent<VolleyNetworkManager>().StartMatchMaker();

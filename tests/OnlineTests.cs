@@ -46,6 +46,18 @@ public class OnlineTests
 			process.StandardInput.WriteLine(commands.Replace("; ", "\n"));
 		}
 
+		/// <summary>What it has printed so far is left out of Output and First.</summary>
+		public void Forget()
+		{
+			lock (lines) lines.Clear();
+		}
+
+		public void Quit()
+		{
+			Type("quit");
+			Assert.True(process.WaitForExit(30000), "no quit");
+		}
+
 		/// <summary>Keeps the start running frames, a few tenths of a second ahead of what it has run.</summary>
 		public void KeepRunning()
 		{
@@ -88,50 +100,86 @@ public class OnlineTests
 		return port;
 	}
 
-	/// <summary>
-	/// The host walks the menu (multiplayer, host, then the speed, sets, set length, team, gender and court buttons) and
-	/// creates the match with its default name; the joining side lists the matches, joins it and picks its team; the test
-	/// then goes on with both starts in the match.
-	/// </summary>
-	static void Joined(string[] hostButtons, string joinTeam, Action<Peer, Peer> test)
+	const string JoinPage = "wait 3; click btnMultiplayer; wait 1; click btnJoin; wait 1; show";
+	static readonly string[] HostButtons = { "btnSpeed0", "btnSets3", "btnPoints11", "Italy", "Men", "btnLevel0" };
+
+	static void Pair(Action<Peer, Peer> test)
 	{
 		string matches = Start.NewDataFolder();
 		int port = FreePort();
 		using (Peer host = new Peer(port, matches))
 		using (Peer join = new Peer(port, matches))
-		{
-			host.Type("wait 3; click btnMultiplayer; wait 1; click btnHost; wait 1; " + string.Concat(hostButtons.Select(b => "click " + b + "; wait 1; ")) + "click btnCreateMatch; wait 1");
-			Until("CreateMatchCallBack called", 20, host);
-			join.Type("wait 3; click btnMultiplayer; wait 1; click btnJoin; wait 1; show; click BeachVolley2016; wait 2; show; click " + joinTeam + "; wait 1");
-			Until("Match: ", 30, host, join);
 			test(host, join);
-		}
+	}
+
+	/// <summary>Multiplayer, host, then the speed, sets, set length, team, gender and court buttons; the match takes its default name.</summary>
+	static void Host(Peer host, string[] hostButtons)
+	{
+		host.Type("wait 3; click btnMultiplayer; wait 1; click btnHost; wait 1; " + string.Concat(hostButtons.Select(b => "click " + b + "; wait 1; ")) + "click btnCreateMatch; wait 1");
+		Until("CreateMatchCallBack called", 20, host);
+	}
+
+	/// <summary>The host creates the match; the joining side lists the matches, joins it and picks its team.</summary>
+	static void Play(Peer host, Peer join, string[] hostButtons, string joinTeam)
+	{
+		Host(host, hostButtons);
+		join.Type(JoinPage + "; click BeachVolley2016; wait 2; show; click " + joinTeam + "; wait 1");
+		Until("Match: ", 30, host, join);
+	}
+
+	/// <summary>The match is torn down; the first start is back on the menu, which tells that the other player has left.</summary>
+	static void Left(params Peer[] peers)
+	{
+		Until("DestroyNetMgr::Start()", 20, peers);
+		peers[0].Type("wait 0.5; show");
+		Until("nmAlertPanelText", 10, peers[0]);
+		Assert.Contains("nmAlertPanelText: Other player has left the game", peers[0].Output);
 	}
 
 	[Fact]
-	public void JoinedMatchScoresTheRallyTheSameOnBothSidesAndAQuitBringsTheOtherBackToTheMenu()
+	public void JoinedMatchScoresTheRallyTheSameOnBothSidesAndALeaveInEachMatchBringsTheOtherBackToTheMenu()
 	{
-		Joined(new[] { "btnSpeed0", "btnSets3", "btnPoints11", "Italy", "Men", "btnLevel0" }, "Brazil", (host, join) =>
+		Pair((host, join) =>
 		{
+			Play(host, join, HostButtons, "Brazil");
 			host.Type("send ManagerGUI SkipIntro; wait 2; send btnServe OnPointerDown; send btnServe OnPointerExit");
 			Until("Point to team", 30, host, join);
 			Assert.Contains("Starting hit", join.Output);
 			Assert.DoesNotContain("serve time", host.First("Point to team"));
 			Assert.Equal(host.First("Point to team"), join.First("Point to team"));
 
-			host.Type("quit");
-			Until("DestroyNetMgr::Start()", 20, join);
-			join.Type("wait 0.5; show");
-			Until("nmAlertPanelText", 10, join);
-			Assert.Contains("nmAlertPanelText: Other player has left the game", join.Output);
+			join.Type("send ManagerGUI ExitGame");
+			Left(host, join);
+			host.Forget();
+			join.Forget();
+			Play(host, join, HostButtons, "Brazil");
+			host.Quit();
+			Left(join);
+		});
+	}
+
+	[Fact]
+	public void AQuitHostsMatchIsGoneFromTheListAfterARefresh()
+	{
+		Pair((host, join) =>
+		{
+			Host(host, HostButtons);
+			join.Type(JoinPage);
+			Until("MatchName: ", 20, join);
+			host.Quit();
+			join.Forget();
+			join.Type("click btnRefresh; wait 1; show; wait 0.2");
+			Until("> wait 0.2", 20, join);
+			Assert.DoesNotContain("MatchName: ", join.Output);
 		});
 	}
 
 	[Fact]
 	public void MatchSettingsGoInTheMatchNameAndTheJoiningSideReadsThemBack()
 	{
-		Joined(new[] { "btnSpeed2", "btnSets1", "btnPoints15", "Brazil", "Women", "btnLevel3" }, "Italy", (host, join) =>
+		Pair((host, join) =>
 		{
+			Play(host, join, new[] { "btnSpeed2", "btnSets1", "btnPoints15", "Brazil", "Women", "btnLevel3" }, "Italy");
 			// name, gender, court, sets, points a set, points in the last set, the host's team, speed
 			Assert.Contains("BeachVolley2016|1|3|1|0|15|2|2", join.Output);
 			string[] shown = join.Output.Split("> show");

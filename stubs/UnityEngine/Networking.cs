@@ -69,6 +69,7 @@ namespace UnityEngine.Networking.Match
 	}
 
 	// The matchmaker: each open match is a file, named by its networkId (the host's port), in the folder VOLLEY_MATCHES names.
+	// Its host holds the file open while it runs; a file that no one holds is a match whose host has gone (quit or killed).
 	public class NetworkMatch : MonoBehaviour
 	{
 		public delegate void BasicResponseDelegate(bool success, string extendedInfo);
@@ -86,19 +87,36 @@ namespace UnityEngine.Networking.Match
 
 		internal static string MatchFile(NetworkID netId) { return Path.Combine(Folder, (ulong)netId + ".match"); }
 
+		internal static FileStream hosted;
+
 		static MatchInfo Info(NetworkID netId) { return new MatchInfo { address = "127.0.0.1", port = (int)netId, networkId = netId }; }
+
+		// Whether its host still holds the file; the file of a host that has gone is deleted.
+		static bool Hosted(string file)
+		{
+			try
+			{
+				new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None).Dispose();
+			}
+			catch (FileNotFoundException) { return false; }
+			catch (IOException) { return true; }
+			File.Delete(file);
+			return false;
+		}
 
 		public Coroutine CreateMatch(string matchName, uint matchSize, bool matchAdvertise, string matchPassword, string publicClientAddress, string privateClientAddress, int eloScoreForMatch, int requestDomain, DataResponseDelegate<MatchInfo> callback)
 		{
 			MatchInfo info = Info((NetworkID)NetworkManager.Port);
-			File.WriteAllText(MatchFile(info.networkId), matchName);
+			hosted = new FileStream(MatchFile(info.networkId), FileMode.Create, FileAccess.Write, FileShare.Read);
+			hosted.Write(Encoding.UTF8.GetBytes(matchName));
+			hosted.Flush();
 			callback(true, "", info);
 			return null;
 		}
 
 		public Coroutine ListMatches(int startPageNumber, int resultPageSize, string matchNameFilter, bool filterOutPrivateMatchesFromResults, int eloScoreTarget, int requestDomain, DataResponseDelegate<List<MatchInfoSnapshot>> callback)
 		{
-			List<MatchInfoSnapshot> matches = Directory.GetFiles(Folder, "*.match").OrderBy(f => f)
+			List<MatchInfoSnapshot> matches = Directory.GetFiles(Folder, "*.match").Where(Hosted).OrderBy(f => f)
 				.Select(f => new MatchInfoSnapshot { name = File.ReadAllText(f), networkId = (NetworkID)ulong.Parse(Path.GetFileNameWithoutExtension(f)) }).ToList();
 			callback(true, "", matches);
 			return null;
@@ -106,7 +124,7 @@ namespace UnityEngine.Networking.Match
 
 		public Coroutine JoinMatch(NetworkID netId, string matchPassword, string publicClientAddress, string privateClientAddress, int eloScoreForClient, int requestDomain, DataResponseDelegate<MatchInfo> callback)
 		{
-			bool open = File.Exists(MatchFile(netId));
+			bool open = Hosted(MatchFile(netId));
 			callback(open, open ? "" : "The match is gone", open ? Info(netId) : null);
 			return null;
 		}
@@ -1064,6 +1082,7 @@ namespace UnityEngine.Networking
 			OnStopServer();
 			NetworkServer.Shutdown();
 			// The matchmaker lists a match while its host runs.
+			NetworkMatch.hosted.Dispose();
 			File.Delete(NetworkMatch.MatchFile(matchInfo.networkId));
 			StopMatchMaker();
 			isNetworkActive = false;
