@@ -119,12 +119,16 @@ public class OnlineTests
 		Until("CreateMatchCallBack called", 20, host);
 	}
 
-	/// <summary>The host creates the match; the joining side lists the matches, joins it and picks its team.</summary>
-	static void Play(Peer host, Peer join, string[] hostButtons, string joinTeam)
+	/// <summary>The host creates the match; the joining side lists the matches, joins the one it reads and picks its team; the match's name.</summary>
+	static string Play(Peer host, Peer join, string[] hostButtons, string joinTeam)
 	{
 		Host(host, hostButtons);
-		join.Type(JoinPage + "; click BeachVolley2016; wait 2; show; click " + joinTeam + "; wait 1");
+		join.Type(JoinPage);
+		Until("MatchName: ", 20, join);
+		string name = join.First("MatchName: ").Trim().Substring("MatchName: ".Length);
+		join.Type("click " + name + "; wait 2; show; click " + joinTeam + "; wait 1");
 		Until("Match: ", 30, host, join);
+		return name;
 	}
 
 	/// <summary>The match is torn down; the first start is back on the menu, which tells that the other player has left.</summary>
@@ -179,11 +183,11 @@ public class OnlineTests
 	{
 		Pair((host, join) =>
 		{
-			Play(host, join, new[] { "btnSpeed2", "btnSets1", "btnPoints15", "Brazil", "Women", "btnLevel3" }, "Italy");
+			string name = Play(host, join, new[] { "btnSpeed2", "btnSets1", "btnPoints15", "Brazil", "Women", "btnLevel3" }, "Italy");
 			// name, gender, court, sets, points a set, points in the last set, the host's team, speed
-			Assert.Contains("BeachVolley2016|1|3|1|0|15|2|2", join.Output);
+			Assert.Contains(name + "|1|3|1|0|15|2|2", join.Output);
+			Assert.DoesNotContain("|", name);
 			string[] shown = join.Output.Split("> show");
-			Assert.Contains("MatchName: BeachVolley2016", shown[1]);
 			Assert.Contains("GameLengthText: 1 Set / 15 Points", shown[1]);
 			Assert.Matches(@"\(off\)[^\n]*\n\s*Name: Brazil", shown[2]);
 			Assert.Contains("Match: Brazil - Italy", join.Output);
