@@ -2,7 +2,8 @@ using UnityEngine;
 
 ///<summary>
 /// Only one AutoKill persists between scenes; later ones are destroyed.
-/// It is kept active only while the Primesense input is in use.
+/// Its children are kept active only while the Primesense input is in use; it stays active itself,
+/// so its Update goes on checking the input.
 ///</summary>
 public class AutoKill : MonoBehaviour {
 
@@ -45,7 +46,8 @@ public class AutoKill : MonoBehaviour {
         {
             Debug.Log("change to " + targetActive);
             working = targetActive;
-            gameObject.SetActive(working);
+            foreach (Transform child in transform)
+                child.gameObject.SetActive(working);
         }
     }
 

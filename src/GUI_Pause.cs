@@ -214,7 +214,7 @@ public class GUI_Pause : MonoBehaviour {
 			if (seconds < .5f)
 				alpha = Mathf.Sin(seconds * Mathf.PI);
 			else
-				alpha = Mathf.Sin((0.5f - seconds) * Mathf.PI);
+				alpha = Mathf.Sin((1.0f - seconds) * Mathf.PI);
 			
 			// The digit grows from 80 (seconds 1) to 240 (seconds 0), times res_scale.
 			style.fontSize = Mathf.CeilToInt(res_scale * (80.0f + 160.0f*Mathf.Cos(seconds*Mathf.PI*0.5f)));

@@ -64,9 +64,10 @@ public class InputManager : MonoBehaviour
         {
             //destroy new input type
             if (WantedInput != InputType.None && WantedInput!=instance.SelectInput) {
-                // The old module is reset before the whole old manager, module included, is
-                // destroyed.
-                instance.input.reset();
+                // The old module, if it has one, is reset before the whole old manager, module
+                // included, is destroyed.
+                if (instance.input != null)
+                    instance.input.reset();
                 instance.gameObject.SetActive(false);
                 Destroy(instance.gameObject);
                 instance=this;

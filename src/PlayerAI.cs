@@ -1252,8 +1252,6 @@ public class PlayerAI : NetworkBehaviour
 			
 			if (distanceToBall <= BAGHER_DIST && bSuccess)
 			{
-				ManagerGame.instance.managerGesture.m_Underarm.Enable(other);
-
 				//Update position
 				Vector3 v = other.positionCurrent;
 				v.x = 2f * team.teamSign;
@@ -1267,6 +1265,8 @@ public class PlayerAI : NetworkBehaviour
 				ManagerGame.instance.managerGesture.DisableAll();
 				ManagerGame.instance.ballTarget = other;
 				ManagerGame.instance.ball.SetBlendPercentage(0f);
+
+				ManagerGame.instance.managerGesture.m_Underarm.Enable(other);
 				
 				// move to a better attack position
 				if (distanceToOtherPlayer > 5f)
@@ -2068,7 +2068,7 @@ public class PlayerAI : NetworkBehaviour
                         // Hit states store their clip length in changeAnimTime. The matching
                         // branch below counts it down and returns to IDLE when it runs out, and
                         // ANIMATION_END_WAIT relies on that.
-                        changeAnimTime = animationBagher.length;
+                        changeAnimTime = animationBagherTake.length;
                         break;
 
                     case MovementState.BAGHER_PASS:

@@ -219,7 +219,7 @@ public class Ball : NetworkBehaviour
     public void SetInvalidBall()
     {
         SetStopPhysics(true);
-        SetValid(true);
+        SetValid(false);
     }
     public bool IsInGame()
     {

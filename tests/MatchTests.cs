@@ -106,4 +106,46 @@ public class MatchRuleTests
 			Assert.Equal(fan.teamId != pointsB, fan.needToProtest);
 		}
 	}
+
+	[Fact]
+	public void AnotherInputTypeReplacesEvenAManagerWithNoModuleAndAutoKillShowsItsChildrenForPrimesenseOnly()
+	{
+		GameObject kill = new GameObject("AutoKill");
+		GameObject child = new GameObject("Depth");
+		child.transform.parent = kill.transform;
+		kill.AddComponent<AutoKill>();
+		Engine.Step();
+		Assert.False(child.activeInHierarchy);
+		InputManager.SetInputType(InputManager.InputType.Primesense);
+		new GameObject("InputManager", typeof(InputManager));
+		Engine.Step();
+		Assert.True(child.activeInHierarchy && !InputManager.IsOk());
+		InputManager.SetInputType(InputManager.InputType.MouseKeyboard);
+		new GameObject("InputManager", typeof(InputManager));
+		Engine.Step();
+		Assert.True(!child.activeInHierarchy && InputManager.IsOk());
+		UnityEngine.Object.Destroy(kill);
+	}
+
+	[Fact]
+	public void ResumeCountdownDigitStaysVisibleAndAnInvalidatedBallIsOutOfPlay()
+	{
+		ManagerGame game = NewMatch();
+		GUI_Pause pause = game.guiPause;
+		pause.useImmediateClick = true;
+		pause.buttonPausePressed = true;
+		for (int i = 0; i < 50; i++) Engine.Step();
+		pause.buttonResumePressed = true;
+		Engine.Step();
+		pause.buttonResumePressed = false;
+		for (int i = 0; i < 200; i++)
+		{
+			Engine.Step();
+			Assert.True(pause.textColor.a >= 0.2f, "frame " + i + ": " + pause.textColor.a);
+		}
+		game.BallToTarget(game.teamB.players[0], new Vector3(game.teamA.teamSign * 5f, 0f, 0f), Ball.BallHitMode.ATTACK, true);
+		Assert.True(game.ball.IsInGame());
+		game.ball.SetInvalidBall();
+		Assert.False(game.ball.IsInGame());
+	}
 }
