@@ -89,9 +89,11 @@ public class DebugConsole : MonoBehaviour {
 	void Update () 
 	{
 		timeleft -= Time.deltaTime;
-		// Sums per-frame rates, scaled by timeScale, so a paused game reads 0. Example: 30 frames
-		// at 60 FPS over 0.5 s gives accum 1800 / 30 = 60.
-		accum += Time.timeScale/Time.deltaTime;
+		// Sums per-frame rates; timeScale/deltaTime is the real rate at any game speed, and a
+		// paused frame (deltaTime 0) adds 0. Example: 30 frames at 60 FPS over 0.5 s gives accum
+		// 1800 / 30 = 60.
+		if(Time.deltaTime > 0)
+			accum += Time.timeScale/Time.deltaTime;
 		++frames;
 		
 		if( timeleft <= 0.0 )

@@ -100,7 +100,8 @@ public class DebugMovement : MonoBehaviour {
     if(iClosestDirection == 7)
     runToAnim = animationForwardLeft.name;
 	
-    animatedObject.GetComponent<Animation>().CrossFade(runToAnim);
+    if(animatedObject != null)
+    	animatedObject.GetComponent<Animation>().CrossFade(runToAnim);
 
 	if(moveMe)
 	 transform.position = Vector3.MoveTowards(transform.position,b.transform.position, 1 * Time.deltaTime);

@@ -6,8 +6,8 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Debug console that survives scene loads. Awake points the static g at the newest instance and
-/// writes incoming lines to a UI Text panel.
+/// Debug console that survives scene loads. Awake points the static g at the first instance, which
+/// a copy loaded later leaves alone, and writes incoming lines to a UI Text panel.
 /// </summary>
 public class OnScreenConsole : MonoBehaviour
 {
@@ -174,6 +174,11 @@ public class OnScreenConsole : MonoBehaviour
 	//-----------------------------------------------------------------------
 	void Awake() {
 		
+		// A console already kept from an earlier load stays the only one.
+		if (g != null) {
+			Destroy(gameObject);
+			return;
+		}
 		g = this;
 		//keeps this object alive even on reload
 		DontDestroyOnLoad (transform.gameObject);

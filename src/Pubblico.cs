@@ -176,6 +176,12 @@ public class Pubblico : MonoBehaviour {
 			sit = true;
 		}
 
+		// Elves take the first lower and upper body whatever the draw or stance.
+		if (isElf) {
+			lowerBodyId = 2;
+			upperBodyId = 0;
+		}
+
 
 
 

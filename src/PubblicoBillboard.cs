@@ -62,7 +62,7 @@ public class PubblicoBillboard : MonoBehaviour {
 		// Frame 8 alone is the idle pose.
 		this.frameB = 8;
 		this.frameE = 8;
-		
+		this.looping = true;
 
 		this.animationIdx = this.frameB;
 		this.timer = 0;
@@ -316,10 +316,11 @@ public class PubblicoBillboard : MonoBehaviour {
 		
 		
 		// Column is index mod 8 and row is index div 8 over 4 rows; index 10 gives x 0.25, y 0.25,
-		// offset (0.25, 0.75), with v flipped since texture v grows upward.
+		// offset (0.25, 0.5): v is flipped since texture v grows upward, and the offset is the
+		// row's lower edge, a quarter below its top.
 		float x = (float) ((this.animationIdx % 8)) / 8;
 		float y = (float) (this.animationIdx / 8) / 4;
-		GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(x, 1.0f - y));
+		GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(x, 0.75f - y));
 		
 		
 		

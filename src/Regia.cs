@@ -32,6 +32,8 @@ public class Regia : MonoBehaviour
 	{
         foreach (GameObject obj in _listCamera)
 		    obj.SetActive(false);
+		if(mainCamera)
+			mainCamera.SetActive(true);
 		prevBest = -1;
 	}
 	
@@ -55,6 +57,7 @@ public class Regia : MonoBehaviour
 		{
 			initialized = true;
             playerPos = GameObject.FindWithTag("Player");		
+            mainCamera = GameObject.FindWithTag("MainCamera");
             foreach(GameObject obj in _listCamera)
             {
                 obj.SetActive(false);

@@ -83,3 +83,24 @@ public class CheatPanelTests
 		Assert.True(On(toggle));
 	}
 }
+
+/// <summary>The customisation scene's runner, run in this process: with no model under it, it still walks to its ball.</summary>
+[Collection("Engine")]
+public class DebugMovementTests
+{
+	public DebugMovementTests()
+	{
+		InProcess.Open();
+	}
+
+	[Fact]
+	public void RunnerWithNoModelWalksToItsBall()
+	{
+		Engine.LoadScene(12);
+		DebugMovement runner = new GameObject("Runner").AddComponent<DebugMovement>();
+		runner.animationForward = runner.animationForwardRight = runner.animationRight = runner.animationBackwardRight = runner.animationBackward = runner.animationBackwardLeft = runner.animationLeft = runner.animationForwardLeft = new AnimationClip { name = "Run" };
+		runner.moveMe = true;
+		Engine.Step();
+		Assert.True(runner.transform.position.x > 0f);
+	}
+}

@@ -106,4 +106,24 @@ public class MatchRuleTests
 			Assert.Equal(fan.teamId != pointsB, fan.needToProtest);
 		}
 	}
+
+	[Fact]
+	public void IdleBillboardFanStaysOnTheIdleFrame()
+	{
+		Engine.LoadScene(2);
+		for (int i = 0; i < 25; i++) Engine.Step();
+		Assert.Equal(8, UnityEngine.Object.FindObjectOfType<PubblicoBillboard>().animationIdx);
+	}
+
+	[Fact]
+	public void SeatedElfFanShowsOneLowerAndOneUpperBody()
+	{
+		Engine.LoadScene(2);
+		Engine.Step();
+		Pubblico elf = UnityEngine.Object.Instantiate(UnityEngine.Object.FindObjectOfType<Pubblico>());
+		elf.isElf = true;
+		Engine.Step();
+		Assert.Single(new[] { elf.lowerBodySit1, elf.lowerBodySit2, elf.lowerBody1, elf.lowerBody2, elf.lowerBody3 }, b => b.GetComponent<Renderer>().enabled);
+		Assert.Single(new[] { elf.upperBody1, elf.upperBody2 }, b => b.GetComponent<Renderer>().enabled);
+	}
 }
