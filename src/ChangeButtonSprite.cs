@@ -20,9 +20,12 @@ public class ChangebuttonSprite : MonoBehaviour, ISelectHandler, IDeselectHandle
     {
         if( GetComponent<Button>( ).interactable == true )
         {
-            // The current sprite is stored on enter; entering again while already highlighted
-            // stores the highlight sprite as the normal one.
-            normalSprite = GetComponent<Image>( ).sprite;
+            // The current sprite is stored on enter, unless it is already the highlight one
+            // (hovered while selected).
+            if( GetComponent<Image>( ).sprite != highLightSprite )
+            {
+                normalSprite = GetComponent<Image>( ).sprite;
+            }
             GetComponent<Image>( ).sprite = highLightSprite;
         }
     }
@@ -37,8 +40,12 @@ public class ChangebuttonSprite : MonoBehaviour, ISelectHandler, IDeselectHandle
 
     public void OnSelect( BaseEventData eventData )
     {
-        // This stores the sprite regardless of interactable state, unlike the pointer handlers.
-        normalSprite = GetComponent<Image>( ).sprite;
+        // This stores the sprite regardless of interactable state, unlike the pointer handlers,
+        // and keeps the stored one when selected while the highlight shows (hovered, then clicked).
+        if( GetComponent<Image>( ).sprite != highLightSprite )
+        {
+            normalSprite = GetComponent<Image>( ).sprite;
+        }
         GetComponent<Image>( ).sprite = highLightSprite;
     }
 }

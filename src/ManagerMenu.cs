@@ -1091,6 +1091,17 @@ public class ManagerMenu : MonoBehaviour
                     }
                     else
                     {
+                        // The host's team, locked for this pick, is open again and the next join
+                        // starts its own pick.
+                        foreach (Transform child in _content.transform)
+                        {
+                            foreach (Transform teams in child)
+                            {
+                                if (teams.GetComponentInChildren<TeamNumber>().number == gameManager.chooseTeamA)
+                                    teams.GetComponentInChildren<Button>().interactable = true;
+                            }
+                        }
+                        curSelectPhase = 0;
                         RefreshMatchList();
                         menuPagePrev = Menu.MenuPageId.MP_JOIN;
                     }
@@ -1793,8 +1804,8 @@ public class ManagerMenu : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            // Escape on the game mode page quits the application. Everywhere else it acts as Back.
-            if (menuPageCurr != Menu.MenuPageId.GAME_MODE)
+            // Escape on the main menu quits the application. Everywhere else it acts as Back.
+            if (menuPageCurr != Menu.MenuPageId.MAIN_MENU)
                 Back();
             else
                 ExitGame();

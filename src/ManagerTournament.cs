@@ -188,9 +188,9 @@ public class ManagerTournament : MonoBehaviour
     public bool IsTournamentFinished()
     {
         Debug.Log( "ManagerTournament::IsTournamentFinished()" );
-        // The player's next open match being in the final, stage 1, is treated as finished; 0 is
-        // returned once the player has no open match.
-        return ( GetCurrentStage() == 1 );
+        // Finished once the player has no open match left, or is out: ManagerGame.ExitGame leaves
+        // a tournament that is over for the player with no team.
+        return ( m_PlayerTeam < 0 || GetCurrentStage() == 0 );
     }
 
     ///////////////////////////////////////////////////////////////////
@@ -218,8 +218,8 @@ public class ManagerTournament : MonoBehaviour
             while( gen )
             {
                 gen = false;
-                // The upper bound is exclusive, so with 29 squads the ids drawn run from 0 to 27.
-                int idNew = Random.Range( 0, m_Squads.Count - 1 );
+                // The upper bound is exclusive, so with 29 squads the ids drawn run from 0 to 28.
+                int idNew = Random.Range( 0, m_Squads.Count );
                 foreach( int id in squadsId )
                 {
                     if( idNew == id )

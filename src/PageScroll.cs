@@ -73,7 +73,7 @@ public class PageScroll : MonoBehaviour
         btnNext.interactable = true;
 
         if (currentPage == 0) { btnPrevious.interactable = false; }
-        else if (currentPage == page.Length - 1) { btnNext.interactable = false; }
+        if (currentPage == page.Length - 1) { btnNext.interactable = false; }
     }
 
     private void Update()

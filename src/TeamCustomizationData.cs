@@ -39,9 +39,11 @@ public class TeamCustomizationData : MonoBehaviour {
             // team 3, slot 1 on a mixed team gives "TeamCustomizationData_3-1-MD". Male and mixed
             // teams therefore keep separate records for the same team and slot.
             savedCharacterData = PlayerPrefs.GetString("TeamCustomizationData_" + currentTeam + "-" + i + "-" + currentGender[i]);
-            // When the key is missing, GetString returns an empty string, Split gives a single
-            // empty element, and individualCharacterData[1] throws IndexOutOfRangeException. So a
-            // member must be saved before this team can be loaded.
+            // A member never saved reads an empty string and wears the default character.
+            if (savedCharacterData == string.Empty) {
+                teamData[i] = new CharacterCustomizationDataContainer();
+                continue;
+            }
             string[] individualCharacterData = savedCharacterData.Split(separator.ToCharArray());
 
             Debug.Log(savedCharacterData);

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
@@ -34,9 +36,9 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void EscapeOnTheGameModePageQuits()
+	public void EscapeOnTheMainMenuQuits()
 	{
-		string output = Start.Run("wait 3; click btnSinglePlayer; wait 1; key Escape; show");
+		string output = Start.Run("wait 3; key Escape; show");
 		Assert.Contains("> key Escape\nExit\n", output);
 		Assert.Empty(Shown(output));
 	}
@@ -89,5 +91,31 @@ public class MenuTests
 		Assert.Contains("Title: Settings", output);
 		Assert.Contains("Name: Italy", output);
 		Assert.DoesNotContain("L_", output);
+	}
+}
+
+/// <summary>The menu's buttons, run in this process on the start's menu scene.</summary>
+[Collection("Engine")]
+public class MenuRuleTests
+{
+	public MenuRuleTests()
+	{
+		InProcess.Open();
+	}
+
+	[Fact]
+	public void AButtonHoveredThenClickedShowsItsOwnSpriteAgainOnceLeft()
+	{
+		Engine.LoadScene(1);
+		Engine.Step();
+		ChangebuttonSprite button = GameObject.Find("btnSinglePlayer").GetComponent<ChangebuttonSprite>();
+		Image image = button.GetComponent<Image>();
+		Sprite normal = image.sprite = new Sprite();
+		button.highLightSprite = new Sprite();
+		button.OnPointerEnter(null);
+		button.OnSelect(null);
+		button.OnPointerExit(null);
+		button.OnDeselect(null);
+		Assert.Same(normal, image.sprite);
 	}
 }

@@ -58,6 +58,16 @@ public class OutfitCoinRuleTests
 		Assert.Equal(left, wallet.GetCoins());
 	}
 
+	[Fact]
+	public void AMemberWhoseOutfitWasNeverSavedWearsTheDefaultOne()
+	{
+		PlayerPrefs.DeleteKey("TeamCustomizationData_28-1-F");
+		TeamCustomizationData outfits = new GameObject("Outfits").AddComponent<TeamCustomizationData>();
+		outfits.LoadCharacterDataFromPrefs(28, TeamCustomizationData.TeamGenderType.Female);
+		Assert.Equal(2, outfits.teamData[0].skinIndex);
+		Assert.Equal(-1, outfits.teamData[1].glassesIndex);
+	}
+
 	[Theory]
 	[InlineData("2;1;0;2;-1;0;1;-1", "Skin2", "HAIR1 UPPER0 LOWER2 GLASSES0 FACIAL_HAIR_TOP1")]
 	[InlineData("1;3;1;1;0;-1", "Skin1", "HAIR3 UPPER1 LOWER1 HAT0")]

@@ -125,6 +125,25 @@ public class TournamentRuleTests
 	}
 
 	[Fact]
+	public void ANewTournamentMarksOnlyItsTeamAndIsFinishedOnceThePlayerIsOutOrChampion()
+	{
+		ManagerTournament tournament = ManagerTournament.singleton;
+		tournament.GenerateTournament(5, 3, "scene_FortLauderdaleBeach");
+		Assert.False(tournament.IsTournamentFinished());
+		// Knocked out: ManagerGame.ExitGame leaves the tournament with no team
+		tournament.m_PlayerTeam = -1;
+		Assert.True(tournament.IsTournamentFinished());
+		tournament.GenerateTournament(2, 3, "scene_FortLauderdaleBeach");
+		Assert.Single(tournament.m_Squads, s => s.m_PlayerTeam);
+		foreach (ManagerTournament.TournamentPlays play in tournament.m_Plays.Where(p => p.m_PlayerTeam))
+		{
+			Assert.False(tournament.IsTournamentFinished());
+			play.m_Winner = PlayerTeam.TEAM_A;
+		}
+		Assert.True(tournament.IsTournamentFinished());
+	}
+
+	[Fact]
 	public void ProfileLoadReadsTheWholeRecordPastMoreUnlocksThanItKeeps()
 	{
 		PlayerData saved = new PlayerData("player");
