@@ -165,9 +165,9 @@ public class MatchmakingInterface : MonoBehaviour {
     {
         List<VBMatchInfo> vbMatches = new List<VBMatchInfo>();
 
-        // A missing list, or a name with fewer than seven '|'-separated fields, throws and drops
-        // the whole result.
-        foreach (MatchInfoSnapshot match in matches)
+        // A failed request's missing list answers no matches. A name with fewer than seven
+        // '|'-separated fields throws and drops the whole result.
+        foreach (MatchInfoSnapshot match in matches ?? new List<MatchInfoSnapshot>())
         {
             VBMatchInfo info = new VBMatchInfo();
 

@@ -44,7 +44,7 @@ public class NetworkBall : Ball
     private double lastSendTime;
     /// <summary>
     /// Sentinel for "no last hitter". A null PlayerAI cannot go over the wire, so it is sent as
-    /// uint.MaxValue and mapped back to null in RpcSetLastHitter.
+    /// uint.MaxValue and mapped back to null in RpcSetLastHitter and CmdNotifyBallCollision.
     /// </summary>
     private const uint NullHitterNetId = uint.MaxValue;
 
@@ -500,7 +500,7 @@ public class NetworkBall : Ball
 
     protected override void NotifyBallCollision(PlayerAI _lastHitter, Vector3 _position, string _tag)
     {
-        CallCmdNotifyBallCollision(_lastHitter.netId.Value, _position, _tag);
+        CallCmdNotifyBallCollision(_lastHitter == null ? NullHitterNetId : _lastHitter.netId.Value, _position, _tag);
     }
 
     [Command]

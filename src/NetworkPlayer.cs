@@ -377,7 +377,7 @@ public class NetworkPlayer : PlayerAI
     [Command]
     private void CmdBallToNet(uint _hitter, Vector3 _vTarget, Ball.BallHitMode _hitMode, bool _bServe, double networkTime, Vector3 ballPosition)
     {
-        CallRpcBallToNet(_hitter, _vTarget, _hitMode, _bServe, VolleyNetworkManager.instance.NetworkTime, ballPosition);
+        CallRpcBallToNet(_hitter, _vTarget, _hitMode, _bServe, networkTime, ballPosition);
     }
 
     [ClientRpc]

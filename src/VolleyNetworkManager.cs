@@ -232,12 +232,16 @@ public class VolleyNetworkManager : NetworkManager
 
             ManagerVolleyGame.instance().currentPage = Menu.MenuPageId.MAIN_MENU;
 
-            if (!ManagerNetworkGame.instance.IsGameComplete)
+            // A match left before its game manager was spawned is unfinished too.
+            if (ManagerNetworkGame.instance == null || !ManagerNetworkGame.instance.IsGameComplete)
             {
                 ManagerMenu.SetNetworkError("Other player has left the game");
             }
 
-            ManagerNetworkGame.instance.CleanUp();
+            if (ManagerNetworkGame.instance != null)
+            {
+                ManagerNetworkGame.instance.CleanUp();
+            }
             if (IsServer)
             {
                 // Drops every stored connection's players and link before the game manager is
@@ -249,7 +253,10 @@ public class VolleyNetworkManager : NetworkManager
                 }
                 
                 
-                NetworkServer.Destroy(ManagerNetworkGame.instance.gameObject);
+                if (ManagerNetworkGame.instance != null)
+                {
+                    NetworkServer.Destroy(ManagerNetworkGame.instance.gameObject);
+                }
             }
             
             Stop();
@@ -396,6 +403,7 @@ public class VolleyNetworkManager : NetworkManager
     public override void OnServerReady(NetworkConnection conn)
     {
         Debug.Log(clients + " clients connected");
+        base.OnServerReady(conn);
     }
 
     void CreateGameManager()

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
 
 /// <summary>Two starts on this machine, pointed at one matchmaker folder and one port: the first hosts a match, the second joins it.</summary>
@@ -119,13 +122,19 @@ public class OnlineTests
 		Until("CreateMatchCallBack called", 20, host);
 	}
 
-	/// <summary>The host creates the match; the joining side lists the matches, joins the one it reads and picks its team; the match's name.</summary>
-	static string Play(Peer host, Peer join, string[] hostButtons, string joinTeam)
+	/// <summary>The host creates the match and the joining side lists the matches; the name it reads.</summary>
+	static string List(Peer host, Peer join, string[] hostButtons)
 	{
 		Host(host, hostButtons);
 		join.Type(JoinPage);
 		Until("MatchName: ", 20, join);
-		string name = join.First("MatchName: ").Trim().Substring("MatchName: ".Length);
+		return join.First("MatchName: ").Trim().Substring("MatchName: ".Length);
+	}
+
+	/// <summary>The host creates the match; the joining side lists the matches, joins the one it reads and picks its team; the match's name.</summary>
+	static string Play(Peer host, Peer join, string[] hostButtons, string joinTeam)
+	{
+		string name = List(host, join, hostButtons);
 		join.Type("click " + name + "; wait 2; show; click " + joinTeam + "; wait 1");
 		Until("Match: ", 30, host, join);
 		return name;
@@ -154,6 +163,7 @@ public class OnlineTests
 
 			join.Type("send ManagerGUI ExitGame");
 			Left(host, join);
+			Assert.Contains("VolleyNetworkManager::OnStopServer()", host.Output);
 			host.Forget();
 			join.Forget();
 			Play(host, join, HostButtons, "Brazil");
@@ -167,14 +177,24 @@ public class OnlineTests
 	{
 		Pair((host, join) =>
 		{
-			Host(host, HostButtons);
-			join.Type(JoinPage);
-			Until("MatchName: ", 20, join);
+			List(host, join, HostButtons);
 			host.Quit();
 			join.Forget();
 			join.Type("click btnRefresh; wait 1; show; wait 0.2");
 			Until("> wait 0.2", 20, join);
 			Assert.DoesNotContain("MatchName: ", join.Output);
+		});
+	}
+
+	[Fact]
+	public void AHostThatQuitsWhileTheOtherPicksItsTeamSendsItBackToTheMenu()
+	{
+		Pair((host, join) =>
+		{
+			join.Type("click " + List(host, join, HostButtons) + "; wait 1");
+			Until("On Client Connect called.", 20, join);
+			host.Quit();
+			Left(join);
 		});
 	}
 
@@ -192,5 +212,58 @@ public class OnlineTests
 			Assert.Matches(@"\(off\)[^\n]*\n\s*Name: Brazil", shown[2]);
 			Assert.Contains("Match: Brazil - Italy", join.Output);
 		});
+	}
+}
+
+/// <summary>The online ball's and the matchmaker's rules, run in this process on the start's own scenes.</summary>
+[Collection("Engine")]
+public class OnlineRuleTests
+{
+	public OnlineRuleTests()
+	{
+		InProcess.Open();
+	}
+
+	[Fact]
+	public void TheBallsAuthorityEndsItsFlightAtItsFirstTouchWithNoHitter()
+	{
+		Engine.LoadScene(2);
+		Engine.Step();
+		UnityEngine.Object.Instantiate(Resources.prefabs["Prefabs/Network/NetworkManager"]);
+		GameObject go = UnityEngine.Object.Instantiate(Resources.prefabs["Prefabs/Network/NetworkBall"]);
+		// No client owns it, so this side holds its authority.
+		NetworkServer.Spawn(go);
+		NetworkBall ball = go.GetComponent<NetworkBall>();
+		// The serve's reset clears the last hitter.
+		ball.SetServePosition(new Vector3(8.1f, 1.1f, 3f), false);
+		ball.SetStopPhysics(false);
+		for (int i = 0; i < 5; i++) Engine.Step();
+		Assert.False(ball.IsInGame());
+		// The ball's end leaves the match: the teardown runs back to the menu before the next test.
+		UnityEngine.Object.Destroy(go);
+		for (int i = 0; i < 5; i++) Engine.Step();
+		Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void AFailedMatchListingAnswersTheSearchWithNoMatches()
+	{
+		Engine.LoadScene(1);
+		Engine.Step();
+		// A matchmaker folder that is a file can't be read.
+		string folder = Path.Combine(Start.NewDataFolder(), "matches");
+		File.WriteAllText(folder, "");
+		List<MatchmakingInterface.VBMatchInfo> found = null;
+		Environment.SetEnvironmentVariable("VOLLEY_MATCHES", folder);
+		try
+		{
+			MatchmakingInterface.instance.InitMatchMaker();
+			MatchmakingInterface.instance.FindMatches(matches => found = matches);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("VOLLEY_MATCHES", null);
+		}
+		Assert.Empty(found);
 	}
 }

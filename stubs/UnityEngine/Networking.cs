@@ -114,8 +114,18 @@ namespace UnityEngine.Networking.Match
 
 		public Coroutine ListMatches(int startPageNumber, int resultPageSize, string matchNameFilter, bool filterOutPrivateMatchesFromResults, int eloScoreTarget, int requestDomain, DataResponseDelegate<List<MatchInfoSnapshot>> callback)
 		{
-			List<MatchInfoSnapshot> matches = Directory.GetFiles(Folder, "*.match").Where(Hosted).OrderBy(f => f)
-				.Select(f => new MatchInfoSnapshot { name = File.ReadAllText(f), networkId = (NetworkID)ulong.Parse(Path.GetFileNameWithoutExtension(f)) }).ToList();
+			List<MatchInfoSnapshot> matches;
+			try
+			{
+				matches = Directory.GetFiles(Folder, "*.match").Where(Hosted).OrderBy(f => f)
+					.Select(f => new MatchInfoSnapshot { name = File.ReadAllText(f), networkId = (NetworkID)ulong.Parse(Path.GetFileNameWithoutExtension(f)) }).ToList();
+			}
+			catch (IOException e)
+			{
+				// A folder that can't be read fails the request, with no list.
+				callback(false, e.Message, null);
+				return null;
+			}
 			callback(true, "", matches);
 			return null;
 		}
@@ -1078,7 +1088,7 @@ namespace UnityEngine.Networking
 			isNetworkActive = false;
 		}
 
-		// The server loads the scene and tells every client, the host's own too.
+		// The server loads the scene and tells every client, the host's own too; each is not ready until it adds its players there.
 		public void ServerChangeScene(string newSceneName)
 		{
 			SceneManagement.SceneManager.LoadScene(newSceneName);
@@ -1088,7 +1098,11 @@ namespace UnityEngine.Networking
 			writer.Write(newSceneName);
 			writer.FinishMessage();
 			foreach (NetworkConnection conn in NetworkServer.connections)
-				if (conn != null) conn.SendWriter(writer, 0);
+				if (conn != null)
+				{
+					conn.SendWriter(writer, 0);
+					conn.isReady = false;
+				}
 		}
 
 		public virtual void OnMatchCreate(bool success, string extendedInfo, MatchInfo matchInfo)
