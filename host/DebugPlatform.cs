@@ -1,4 +1,4 @@
-// The debug tools (job 16) and the platform pieces (job 17) that the scenes carry.
+// The debug tools and the platform pieces that the scenes carry.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

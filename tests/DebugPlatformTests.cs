@@ -6,7 +6,7 @@ using Xunit;
 
 public class DebugPlatformTests
 {
-	/// <summary>Job 16 in each scene that carries debug tools; the tools that print nothing (the menu pointer, the runner, the animator test, the ball marker, the material check) run there without an error.</summary>
+	/// <summary>The debug tools in each scene that carries them; the tools that print nothing (the menu pointer, the runner, the animator test, the ball marker, the material check) run there without an error.</summary>
 	[Theory]
 	[InlineData("wait 3; click ConsoleToggle; send OnScreenConsole LineCountDecrease; send OnScreenConsole LineCountDecrease; send OnScreenConsole LineCountDecrease; show",
 		new[] { "MYTEST3 is false", "ConsoleText: 2) Level loaded: Menu / 1) Level loaded: Splash / \n" })]
@@ -21,7 +21,7 @@ public class DebugPlatformTests
 		Assert.DoesNotContain("ERROR", output);
 	}
 
-	/// <summary>Job 17: the not-on-Android branch, the game-network icon, its tracking ended at quit after a match, and the app-info status; then, on Android with an empty expansion folder, the splash held until the download, then the menu.</summary>
+	/// <summary>The platform pieces: the not-on-Android branch, the game-network icon, its tracking ended at quit after a match, and the app-info status; then, on Android with an empty expansion folder, the splash held until the download, then the menu.</summary>
 	[Theory]
 	[InlineData(false, "wait 0.1; show; " + MatchTests.ToMatch + "send ManagerGUI ExitGame; wait 1; gui Rate Game; show",
 		new[] { "gui: Use GooglePlayDownloader only on Android device!", "PlayPhone: icon shown", "gui: Rate Game is not implemented", "tracking 0" })]
