@@ -48,7 +48,7 @@ public class DebugMovement : MonoBehaviour {
 		Vector3 dp = transform.InverseTransformPoint(b.transform.position);
 		// Bearing from local forward, positive to the right; a ball straight to the right gives
 		// PI/2.
-		float angle = (float)Mathf.Atan2(dp.x, dp.z);
+		float angle = Mathf.Atan2(dp.x, dp.z);
 
     float closestDelta = 0f;
 		int iClosestDirection = 0;

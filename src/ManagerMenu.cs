@@ -542,7 +542,7 @@ public class ManagerMenu : MonoBehaviour
                 grid.transform.localScale = new Vector3(1, 1, 1);
             }
 
-            var teamItem = (GameObject)Instantiate(_squadSelectPrefab);
+            var teamItem = Instantiate(_squadSelectPrefab);
             Debug.Log(teamItem.name);
             // The button's TeamNumber carries the squad index. Selection reads it back instead of
             // relying on hierarchy position.
@@ -577,7 +577,7 @@ public class ManagerMenu : MonoBehaviour
         {
             for (int i = 0; i < extraItemsToComplex; i++)
             {
-                var teamItem = (GameObject)Instantiate(_squadSelectPrefab);
+                var teamItem = Instantiate(_squadSelectPrefab);
                 // Fillers use -1, so no squad index can match them when buttons are looked up by
                 // number.
                 teamItem.GetComponentInChildren<TeamNumber>().number = -1;

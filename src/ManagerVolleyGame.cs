@@ -115,7 +115,7 @@ public class ManagerVolleyGame : MonoBehaviour
     {
         // NameToLayer gives -1 when the layer does not exist, so no objects are selected in that
         // case.
-        var objects = GetObjectsInLayer((LayerMask) LayerMask.NameToLayer("DelayedStart"));
+        var objects = GetObjectsInLayer(LayerMask.NameToLayer("DelayedStart"));
         foreach( GameObject object_ in objects ) {
             object_.BroadcastMessage( "GameplayCreated" );
         }

@@ -9,7 +9,7 @@ public class NetworkConstructor : MonoBehaviour
 		var networkManager = GameObject.Find ("NetworkManager");
 		if (networkManager == null)
 		{
-			networkManager = (GameObject)Instantiate (Resources.Load ("Prefabs/Network/NetworkManager", typeof(GameObject)) as GameObject);			
+			networkManager = Instantiate (Resources.Load ("Prefabs/Network/NetworkManager", typeof(GameObject)) as GameObject);			
 			if (networkManager != null)
 			{
 				// Instantiate names the copy "NetworkManager(Clone)"; renaming lets the Find above

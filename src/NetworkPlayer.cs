@@ -654,7 +654,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdSetGameState);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write((int)state);
@@ -676,7 +676,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdTeamNotifyAttack);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(v);
@@ -697,7 +697,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdCrossFadeAnim);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(animName);
@@ -720,7 +720,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdPlayAnimation);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(animName);
@@ -742,7 +742,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdBallToTargets);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(netId);
@@ -769,7 +769,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdBallToTarget);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(netId);
@@ -795,7 +795,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdBallToNet);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(_hitter);
@@ -821,7 +821,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdBallPlayService);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(_player);
@@ -844,7 +844,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdSetBallToHand);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(writer, 0, "CmdSetBallToHand");
@@ -864,7 +864,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdSetMoveCurrentState);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write((int)state);
@@ -885,7 +885,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdDoBigDust);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(delay);
@@ -907,7 +907,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)((ushort)5));
+        writer.Write((short)5);
         writer.WritePackedUInt32((uint)kCmdCmdBallPlayedService);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32((uint)_type);

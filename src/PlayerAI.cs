@@ -296,7 +296,7 @@ public class PlayerAI : NetworkBehaviour
                         // The print is laid flat just above the ground at y 0.02 and turned 180
                         // degrees from the foot's yaw. If a "Feet" object exists, prints are
                         // parented under it.
-                        GameObject g = (GameObject)Instantiate(footTrackL, new Vector3(footLeft.transform.position.x, 0.02f, footLeft.transform.position.z), Quaternion.Euler(new Vector3(0f, footLeft.transform.rotation.eulerAngles.y + 180f,0f)));
+                        GameObject g = Instantiate(footTrackL, new Vector3(footLeft.transform.position.x, 0.02f, footLeft.transform.position.z), Quaternion.Euler(new Vector3(0f, footLeft.transform.rotation.eulerAngles.y + 180f,0f)));
 
                         if (feet == null)
                             feet = GameObject.Find("Feet");
@@ -318,7 +318,7 @@ public class PlayerAI : NetworkBehaviour
                 {
                     if (footTrackR != null)
                     {
-                        GameObject g = (GameObject)Instantiate(footTrackR, new Vector3(footRight.transform.position.x, 0.02f, footRight.transform.position.z), Quaternion.Euler(new Vector3(0f, footRight.transform.rotation.eulerAngles.y + 180f,0f)));
+                        GameObject g = Instantiate(footTrackR, new Vector3(footRight.transform.position.x, 0.02f, footRight.transform.position.z), Quaternion.Euler(new Vector3(0f, footRight.transform.rotation.eulerAngles.y + 180f,0f)));
 
                         if (feet == null)
                             feet = GameObject.Find("Feet");
@@ -502,7 +502,7 @@ public class PlayerAI : NetworkBehaviour
 
         if ( dustSmall != null )
         {
-            GameObject p = (GameObject)Instantiate(dustSmall, transform.position, Quaternion.identity);
+            GameObject p = Instantiate(dustSmall, transform.position, Quaternion.identity);
             p.transform.parent = transform;
             p.transform.localPosition = Vector3.zero;
 

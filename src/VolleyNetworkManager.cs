@@ -483,7 +483,7 @@ public class VolleyNetworkManager : NetworkManager
 
         // A null transform from GetPlayerPosition makes this throw, so ids outside 0 and 1 must
         // not get here.
-        var player = (GameObject)Instantiate(playerPrefab, initTransform.localPosition, initTransform.localRotation);
+        var player = Instantiate(playerPrefab, initTransform.localPosition, initTransform.localRotation);
         NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
         
     }

@@ -155,7 +155,7 @@ public class Ball : NetworkBehaviour
             }
             if (ballTrail != null)
             {
-                ballTrailIstance = (GameObject)Instantiate(ballTrail, Vector3.zero, Quaternion.identity);
+                ballTrailIstance = Instantiate(ballTrail, Vector3.zero, Quaternion.identity);
                 ballTrailIstance.transform.parent = transform;
                 ballTrailIstance.transform.localPosition = Vector3.zero;
             }
@@ -167,7 +167,7 @@ public class Ball : NetworkBehaviour
     {
         if (ballTrail != null && ballTrailIstance==null)
         {
-            ballTrailIstance = (GameObject)Instantiate(ballTrail, Vector3.zero, Quaternion.identity);
+            ballTrailIstance = Instantiate(ballTrail, Vector3.zero, Quaternion.identity);
             ballTrailIstance.transform.parent = transform;
             ballTrailIstance.transform.localPosition = Vector3.zero;
         }
