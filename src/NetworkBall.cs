@@ -1679,9 +1679,7 @@ public class NetworkBall : Ball
 
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool flag = false;
-        bool flag2 = base.OnSerialize(writer, forceAll);
-        return (flag || flag2);
+        return base.OnSerialize(writer, forceAll);
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

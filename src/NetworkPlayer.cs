@@ -1280,9 +1280,7 @@ public class NetworkPlayer : PlayerAI
 
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool flag = false;
-        bool result = base.OnSerialize(writer, forceAll) || flag;
-        return result;
+        return base.OnSerialize(writer, forceAll);
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

@@ -1921,8 +1921,7 @@ public class PlayerAI : NetworkBehaviour
     /// </summary>
     public void SetDelay()
     {
-        float distance = Random.Range(0.0f, ALIGN_DIST_TO_FORWARD);
-        delay = distance;
+        delay = Random.Range(0.0f, ALIGN_DIST_TO_FORWARD);
     }
 
 	/// <summary>
@@ -2873,8 +2872,7 @@ public class PlayerAI : NetworkBehaviour
 	/// </summary>
 	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
 	{
-		bool didWork = false;
-		return didWork;
+		return false;
 	}
 	
 	public override void OnDeserialize(NetworkReader reader, bool initialState)
