@@ -175,7 +175,7 @@ public class ManagerNetworkGame : ManagerGame
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcScorePoint);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32((uint)_winner);
@@ -193,7 +193,7 @@ public class ManagerNetworkGame : ManagerGame
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcStartServe);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         SendRPCInternal(writer, 0, "RpcStartServe");

@@ -1022,7 +1022,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdAllowServeMode);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "CmdAllowServeMode");
@@ -1042,7 +1042,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdActivateServeLerp);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "CmdActivateServeLerp");
@@ -1062,7 +1062,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdSetPosition);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(position_);
@@ -1083,7 +1083,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdSetPositionParams);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(position_);
@@ -1110,7 +1110,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdNotifyBallCollision);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(_netId);
@@ -1133,7 +1133,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdSetValid);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(valid);
@@ -1154,7 +1154,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdSetStopPhysics);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(stop);
@@ -1175,7 +1175,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdSetIgnoreBall);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(ignore);
@@ -1196,7 +1196,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdSetLastBlocked);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(blocked);
@@ -1217,7 +1217,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdSetLastHitter);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(hitter);
@@ -1238,7 +1238,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdBlaock);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(_hitter);
@@ -1264,7 +1264,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdTrailRemove);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "CmdTrailRemove");
@@ -1284,7 +1284,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmdSetServePosition);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(_vPos);
@@ -1424,7 +1424,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcAllowServeMode);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendRPCInternal(networkWriter, 0, "RpcAllowServeMode");
@@ -1439,7 +1439,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcActivateServeLerp);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendRPCInternal(networkWriter, 0, "RpcActivateServeLerp");
@@ -1454,7 +1454,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSetPosition);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(position_);
@@ -1470,7 +1470,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSetPositionParams);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(position_);
@@ -1492,7 +1492,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSetValid);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(valid);
@@ -1508,7 +1508,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSetStopPhysics);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(stop);
@@ -1524,7 +1524,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSetIgnoreBall);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(ignore);
@@ -1540,7 +1540,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSetLastBlocked);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(blocked);
@@ -1556,7 +1556,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSetLastHitter);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(hitter);
@@ -1572,7 +1572,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcBlock);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(_hitter);
@@ -1592,7 +1592,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcTrailRemove);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendRPCInternal(networkWriter, 0, "RpcTrailRemove");
@@ -1607,7 +1607,7 @@ public class NetworkBall : Ball
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSetServePosition);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(_vPos);

@@ -185,7 +185,7 @@ public class NetworkPlayer : PlayerAI
 
     // --------------- animation control ----------------
 
-    public override void CrossFadeAnim(string animName, float time = 0.2f)
+    public override void CrossFadeAnim(string animName, float time = CROSSFADE_TIME)
     {
         base.CrossFadeAnim(animName, time);
         CallCmdCrossFadeAnim(animName, time, VolleyNetworkManager.instance.NetworkTime);
@@ -654,7 +654,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdSetGameState);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write((int)state);
@@ -676,7 +676,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdTeamNotifyAttack);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(v);
@@ -697,7 +697,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdCrossFadeAnim);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(animName);
@@ -720,7 +720,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdPlayAnimation);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(animName);
@@ -742,7 +742,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdBallToTargets);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(netId);
@@ -769,7 +769,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdBallToTarget);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(netId);
@@ -795,7 +795,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdBallToNet);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(_hitter);
@@ -821,7 +821,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdBallPlayService);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(_player);
@@ -844,7 +844,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdSetBallToHand);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(writer, 0, "CmdSetBallToHand");
@@ -864,7 +864,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdSetMoveCurrentState);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write((int)state);
@@ -885,7 +885,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdDoBigDust);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(delay);
@@ -907,7 +907,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdBallPlayedService);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32((uint)_type);
@@ -1086,7 +1086,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcTeamNotifyAttack);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(v);
@@ -1104,7 +1104,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcBallToTargets);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(netId);
@@ -1128,7 +1128,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcBallToTarget);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(netId);
@@ -1149,7 +1149,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcCrossFadeAnim);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(animName);
@@ -1167,7 +1167,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcPlayAnimation);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(animName);
@@ -1184,7 +1184,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcBallToNet);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(_hitter);
@@ -1205,7 +1205,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcBallPlayService);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32(_player);
@@ -1223,7 +1223,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcSetBallToHand);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         SendRPCInternal(writer, 0, "RpcSetBallToHand");
@@ -1238,7 +1238,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcSetMoveCurrentState);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write((int)state);
@@ -1254,7 +1254,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcDoBigDust);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(delay);
@@ -1271,7 +1271,7 @@ public class NetworkPlayer : PlayerAI
         }
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcBallPlayedService);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32((uint)_type);

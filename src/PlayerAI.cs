@@ -2809,7 +2809,7 @@ public class PlayerAI : NetworkBehaviour
         return v;
 	}
 
-    public virtual void CrossFadeAnim(string animName, float time = 0.2f)
+    public virtual void CrossFadeAnim(string animName, float time = CROSSFADE_TIME)
     {
         animatedObject.CrossFade(animName, time);
     }

@@ -252,7 +252,7 @@ public class Ball : NetworkBehaviour
         // the ball on the ground plane.
         Vector3 vTarget = position + speed * UnityEngine.Random.Range(2.5f, 3.0f);
         vTarget.y = 0.05f;
-        vTarget.z = Mathf.Clamp(vTarget.z, -4, 4);//fix block misaligned when at the end of the court
+        vTarget.z = Mathf.Clamp(vTarget.z, -ManagerGame.COURT_HALF_WIDTH, ManagerGame.COURT_HALF_WIDTH);//fix block misaligned when at the end of the court
 
         HitTarget(_hitter, vTarget, BallHitMode.BLOCK);
     }
