@@ -227,42 +227,42 @@ public class DebugPlayers : MonoBehaviour {
 	{		
 		//SQUAD TEAMS
 		int i = 0;
-		float fx = 0;
+		float fY = 0;
 		foreach(ManagerTournament.TournamentSquad w in ManagerTournament.singleton.m_Squads)
 		{
 			// The selected squad's button is 130 wide, others 100; buttons stack 40 pixels apart.
-			if(GUI.Button (new Rect(0,fx,(i==squadIdTeam)?130:100,40)	,w.m_Code))
+			if(GUI.Button (new Rect(0,fY,(i==squadIdTeam)?130:100,40)	,w.m_Code))
 			{
 				squadIdTeam = i;
 				CreatePlayer();
 			}
 			
 			i++;
-			fx += 40;
+			fY += 40;
 		}
 		
-		fx = 0;
+		fY = 0;
 		
 		// Member buttons form a second column at x 140.
-		if(GUI.Button (new Rect(140,fx,(squadMember==0)?130:100,40)	,"Male 0"))
+		if(GUI.Button (new Rect(140,fY,(squadMember==0)?130:100,40)	,"Male 0"))
 		{
 			squadMember = 0;
 			CreatePlayer();
 		}
-		fx+=40;
-		if(GUI.Button (new Rect(140,fx,(squadMember==1)?130:100,40)	,"Male 1"))
+		fY+=40;
+		if(GUI.Button (new Rect(140,fY,(squadMember==1)?130:100,40)	,"Male 1"))
 		{
 			squadMember = 1;
 			CreatePlayer();
 		}
-		fx+=40;
-		if(GUI.Button (new Rect(140,fx,(squadMember==2)?130:100,40)	,"Female 1"))
+		fY+=40;
+		if(GUI.Button (new Rect(140,fY,(squadMember==2)?130:100,40)	,"Female 1"))
 		{
 			squadMember = 2;
 			CreatePlayer();
 		}
-		fx+=40;
-		if(GUI.Button (new Rect(140,fx,(squadMember==3)?130:100,40)	,"Female 2"))
+		fY+=40;
+		if(GUI.Button (new Rect(140,fY,(squadMember==3)?130:100,40)	,"Female 2"))
 		{
 			squadMember = 3;
 			CreatePlayer();

@@ -303,43 +303,43 @@ public class ManagerLanguages : MonoBehaviour
     /// </summary>
     private string GetLanguageIdentifier(eLocalizedLanguages language)
     {
-        string encoding = "en";
+        string languageCode = "en";
         switch(language)
         {
 
-        case eLocalizedLanguages.LANG_ENGLISH: encoding = "en";
+        case eLocalizedLanguages.LANG_ENGLISH: languageCode = "en";
             break;
-        case eLocalizedLanguages.LANG_ITALIAN: encoding = "it";
+        case eLocalizedLanguages.LANG_ITALIAN: languageCode = "it";
             break;
-        case eLocalizedLanguages.LANG_FRENCH: encoding = "fr";
+        case eLocalizedLanguages.LANG_FRENCH: languageCode = "fr";
             break;
-        case eLocalizedLanguages.LANG_SPANISH: encoding = "es";
+        case eLocalizedLanguages.LANG_SPANISH: languageCode = "es";
             break;
-        case eLocalizedLanguages.LANG_GERMAN: encoding = "de";
+        case eLocalizedLanguages.LANG_GERMAN: languageCode = "de";
             break;
-        case eLocalizedLanguages.LANG_KOREAN: encoding = "ko";
+        case eLocalizedLanguages.LANG_KOREAN: languageCode = "ko";
             break;
 
-        case eLocalizedLanguages.LANG_CHINESE: encoding = "zh-CHT";
+        case eLocalizedLanguages.LANG_CHINESE: languageCode = "zh-CHT";
             break;
-        case eLocalizedLanguages.LANG_DUTCH: encoding = "nl";
+        case eLocalizedLanguages.LANG_DUTCH: languageCode = "nl";
             break;
-        case eLocalizedLanguages.LANG_SWEDISH: encoding = "sv";
+        case eLocalizedLanguages.LANG_SWEDISH: languageCode = "sv";
             break;
-        case eLocalizedLanguages.LANG_RUSSIAN: encoding = "ru";
+        case eLocalizedLanguages.LANG_RUSSIAN: languageCode = "ru";
             break;
-        case eLocalizedLanguages.LANG_JAPANESE: encoding = "ja";
+        case eLocalizedLanguages.LANG_JAPANESE: languageCode = "ja";
             break;
-        case eLocalizedLanguages.LANG_PORTUGUESE: encoding = "pt";
+        case eLocalizedLanguages.LANG_PORTUGUESE: languageCode = "pt";
             break;
-        case eLocalizedLanguages.LANG_POLISH: encoding = "pl";
+        case eLocalizedLanguages.LANG_POLISH: languageCode = "pl";
             break;
-        case eLocalizedLanguages.LANG_CZECH: encoding = "cs";
+        case eLocalizedLanguages.LANG_CZECH: languageCode = "cs";
             break;
-        case eLocalizedLanguages.LANG_GREEK: encoding = "el";
+        case eLocalizedLanguages.LANG_GREEK: languageCode = "el";
             break;
         }
-        return encoding;
+        return languageCode;
     }
 
     void LoadFromFile(string _szPath)
@@ -377,9 +377,9 @@ public class ManagerLanguages : MonoBehaviour
         // switches back to currentLanguage. Any OnChangeLanguage subscriber therefore fires twice
         // per call, and the restore step must stay even if _lang equals currentLanguage.
         LanguageManager.Instance.ChangeLanguage(GetLanguageIdentifier(_lang));
-        string test = LanguageManager.Instance.GetTextValue(_id.ToString());
+        string text = LanguageManager.Instance.GetTextValue(_id.ToString());
         LanguageManager.Instance.ChangeLanguage(GetLanguageIdentifier(currentLanguage));
-        return test;
+        return text;
     }
 
 

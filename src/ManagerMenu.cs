@@ -1184,14 +1184,14 @@ public class ManagerMenu : MonoBehaviour
     /// </summary>
     public static string FormatTime(float time)
     {
-        int s = (int)(time / 60.0f);
-        int ms = (int)(time - (s * 60.0f));
-        string text = s.ToString();
+        int minutes = (int)(time / 60.0f);
+        int seconds = (int)(time - (minutes * 60.0f));
+        string text = minutes.ToString();
 
-        if (ms < 10)
-            text = text + ":0" + ms;
+        if (seconds < 10)
+            text = text + ":0" + seconds;
         else
-            text = text + ":" + ms;
+            text = text + ":" + seconds;
 
         return text;
     }

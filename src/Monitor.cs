@@ -13,7 +13,7 @@ public class Monitor : MonoBehaviour {
     /// </summary>
     void Update()
     {
-        const float msPerFrame = 0.2f;
+        const float secondsPerFrame = 0.2f;
         int frameLoopedBack = 0;
         int frameStop = 8;
         
@@ -21,7 +21,7 @@ public class Monitor : MonoBehaviour {
         
         //next frame
         animationTimer += Time.deltaTime * animSpeed;
-        if (animationTimer >= msPerFrame)
+        if (animationTimer >= secondsPerFrame)
         {
             animationIdx++;
             //loop back or stay at the end
@@ -40,7 +40,7 @@ public class Monitor : MonoBehaviour {
                 }
             }
             //repeat timer
-            animationTimer -= msPerFrame;
+            animationTimer -= secondsPerFrame;
         }
 
         //calculate UV

@@ -578,12 +578,12 @@ public class Ball : NetworkBehaviour
         Vector3 ballSpeedOld = speed;
         speed = speed + gravity * Time.fixedDeltaTime;
         // Averaging the old and new velocity makes each position step exact for constant gravity.
-        Vector3 normal =   (ballSpeedOld + speed) * 0.5f;
-        position = position + normal * Time.fixedDeltaTime;
+        Vector3 averageSpeed =   (ballSpeedOld + speed) * 0.5f;
+        position = position + averageSpeed * Time.fixedDeltaTime;
 
-        float angle = normal.magnitude;
+        float angle = averageSpeed.magnitude;
         angle *= Time.fixedDeltaTime * 2;
-        Vector3 axis = Vector3.Cross(normal, Vector3.up);
+        Vector3 axis = Vector3.Cross(averageSpeed, Vector3.up);
         axis.Normalize();
         transform.Rotate(axis * -angle, Space.World );
         Debug.DrawLine(position, position + axis * 2, Color.red);
