@@ -566,8 +566,8 @@ public class ManagerMenu : MonoBehaviour
             st.disabledSprite = Sprite.Create(tex3, new Rect(0, 0, tex3.width, tex3.height), new Vector2(0.5f, 0.5f));
 
             updateButton.spriteState = st;
-            // Squad i's name is read from localized entry L_TEAM_UNITED_STATES + i, so squad order in m_Squads must
-            // match the order of those entries.
+            // Squad i's name is read from localized entry L_TEAM_UNITED_STATES + i, so squad order
+            // in m_Squads must match the order of those entries.
             teamItem.GetComponentInChildren<Text>().text = ManagerLanguages.instance.L((ManagerLanguages.eLocalizedStrings)((int)ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES + i), ManagerLanguages.instance.currentLanguage);
         }
 
@@ -1332,11 +1332,11 @@ public class ManagerMenu : MonoBehaviour
 
             Texture2D tex = managerTournament.m_Squads[gameManager.chooseTeamA].m_Flag;
             tournamentFlagA.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-            tournamentFlagA.GetComponentInChildren<Text>().text = ManagerLanguages.instance.L((ManagerLanguages.eLocalizedStrings)((int)ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES + gameManager.chooseTeamA));
+            tournamentFlagA.GetComponentInChildren<Text>().text = ManagerLanguages.instance.L_Squad(gameManager.chooseTeamA);
 
             Texture2D tex2 = managerTournament.m_Squads[gameManager.chooseTeamB].m_Flag;
             tournamentFlagB.sprite = Sprite.Create(tex2, new Rect(0, 0, tex2.width, tex2.height), new Vector2(0.5f, 0.5f));
-            tournamentFlagB.GetComponentInChildren<Text>().text = ManagerLanguages.instance.L((ManagerLanguages.eLocalizedStrings)((int)ManagerLanguages.eLocalizedStrings.L_TEAM_UNITED_STATES + gameManager.chooseTeamB));
+            tournamentFlagB.GetComponentInChildren<Text>().text = ManagerLanguages.instance.L_Squad(gameManager.chooseTeamB);
         }
     }
 
